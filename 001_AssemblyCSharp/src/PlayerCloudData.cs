@@ -1,0 +1,6 @@
+using Parse;
+using UnityEngine;
+
+public class PlayerCloudData : MonoBehaviour {
+	
+}

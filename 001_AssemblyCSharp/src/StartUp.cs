@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class StartUp : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+		// The key is set before the tracking ID is read and logged.
+		AppsFlyer.setAppsFlyerKey ("YOUR_APPSFLYER_DEV_KEY_HERE");
+		print("AppsFlyerId = " + AppsFlyer.getAppsFlyerId ());
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
