@@ -1464,7 +1464,7 @@ public class BattleSceneControl: MasterSceneControl
         switch(boughtItems[kode])
         {
             case 0: jenis = PowerUpType.health; break;
-            case 1: jenis = PowerUpType.dd; break;
+            case 1: jenis = PowerUpType.doubleDamage; break;
             case 2: jenis = PowerUpType.invul; break;
             case 3: jenis = PowerUpType.haste; break;
         }

@@ -136,7 +136,7 @@ public class EnemyHealth : MonoBehaviour
 					if (indicatorIdx < 0)
 						indicatorIdx = battleCtr.bIndicator.GetIndicatorIdx();
 					if (indicatorIdx >= 0)
-						battleCtr.bIndicator.SetIndicatorPos(gameObject,healthMax, currentHealth, indicatorIdx);
+						battleCtr.bIndicator.SetIndicatorPos(gameObject,healthMax, currentHealth, indicatorIdx, true);
 				}
 
 
@@ -155,7 +155,7 @@ public class EnemyHealth : MonoBehaviour
 					if (indicatorIdx < 0)
 						indicatorIdx = battleCtr.bIndicator.GetIndicatorIdx();
 
-					battleCtr.bIndicator.SetIndicatorPos(gameObject,healthMax, currentHealth, indicatorIdx);
+					battleCtr.bIndicator.SetIndicatorPos(gameObject,healthMax, currentHealth, indicatorIdx, false);
 
 				}
 			}

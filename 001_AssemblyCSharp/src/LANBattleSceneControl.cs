@@ -5,6 +5,7 @@ public class LANBattleSceneControl : MasterSceneControl {
     public static LANGamePlayerControl myPlayer;
     public LANGamePlayerControl myPlayerObj;
     public GameObject myCamera;
+    public Moveset moveset;
 
     public GameObject bg;
     public GameObject bgLow;

@@ -117,6 +117,7 @@ public class LANRoboScript :  NetworkBehaviour{
 		defSpd = GetComponent<RoboScript> ().defSpd;
 
         battleScript = GameObject.Find ("ControlScript").GetComponent<LANBattleSceneControl>();
+        moveSet = battleScript.moveset;
 
         shadow = transform.GetChild(2).gameObject;
         isDash = false;
@@ -690,7 +691,7 @@ public class LANRoboScript :  NetworkBehaviour{
             {
                 todoAttack = sm;
             }
-            else if(!isSpecialAttack && !isChargeAttack && sm.tipe == SpecialMove.Type.normal)
+            else if(!isSpecialAttack && !isChargeAttack && sm.tipe == SpecialMove.Type.heavy)
             {
                 todoAttack = sm;
             }

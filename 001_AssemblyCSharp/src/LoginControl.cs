@@ -150,7 +150,7 @@ public class LoginControl : MonoBehaviour {
     }
 
     public void GoToMenu() {
-        Application.LoadLevelAsync("LoadingMenu");
+        Application.LoadLevelAsync("loadingMenu");
     }
 
     public void GetUser() {

@@ -49,6 +49,13 @@ public class PickerControl : MonoBehaviour {
 	public void Play()
 	{
 		GetComponent<AudioSource>().Play();
+		Robot robo = GetComponent<RoboList>().robos[(int)BattleSceneControl.pickedRobo];
+		BattleSceneControl.roboPrefab = robo.roboScript.gameObject;
+		BattleSceneControl.skillIcons = robo.skills;
+		BattleSceneControl.pilot = robo.pilot;
+		BattleSceneControl.addStat = PlayerData.GetCurrent().GetRoboStat(BattleSceneControl.pickedRobo);
+		BattleSceneControl.boughtItems = new System.Collections.Generic.List<int>();
+		LoadingScreen.battleSceneName = GetComponent<MapList>().mapList[PlayerData.GetCurrent().pickedMap].scene;
 		Application.LoadLevel("loadingGame");
 	}
 }

@@ -1153,13 +1153,13 @@ public class RoboScript : MonoBehaviour
                 smove = sm;
             else if (!isSpecialAttack && isChargeAttack && sm.tipe == SpecialMove.Type.charge)
                 smove = sm;
-            else if (!isSpecialAttack && !isChargeAttack && sm.tipe == SpecialMove.Type.normal)
+            else if (!isSpecialAttack && !isChargeAttack && sm.tipe == SpecialMove.Type.heavy)
                 smove = sm;
         }
 
         if (smove != null)
         {
-            if (smove.specialForm == SpecialMove.Form.beam)
+            if (smove.specialForm == SpecialMove.Form.ray)
             {
                 specialAttackRay(smove);
             }
@@ -1672,7 +1672,7 @@ public class RoboScript : MonoBehaviour
             battleScript.CollectPU();
         }
 
-        if (tipe == PowerUpType.ddef)
+        if (tipe == PowerUpType.doubleDamage)
         {
             if (!isDD)
             {

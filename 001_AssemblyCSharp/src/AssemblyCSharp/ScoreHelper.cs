@@ -37,13 +37,14 @@ namespace AssemblyCSharp
 			currScore.roboId = roboId;
 
 			unSaved.Add(currScore);
-			StartCoroutine("saveScore");
+			StartCoroutine("SaveScore");
 		}
 
 		private IEnumerator SaveScore()
 		{
-			while(true){
-				foreach(Score s in unSaved){
+			while(unSaved.Count > 0){
+				foreach(Score s in unSaved.ToArray()){
+					if(!unSaved.Remove(s)) continue;
 					ParseObject gameScore = new ParseObject ("GameScore");
 					gameScore ["score"] = s.score;
 					gameScore ["roboId"] = s.roboId;

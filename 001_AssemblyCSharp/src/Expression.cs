@@ -1,0 +1,9 @@
+/// <summary>
+/// The pilot face PilotControl.changeTexture shows.
+/// </summary>
+public enum Expression
+{
+    normal,
+    battle,
+    win
+}

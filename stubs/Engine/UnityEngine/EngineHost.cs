@@ -1,0 +1,45 @@
+// Stand-in for the engine's host side (the player that loads scenes and runs frames): what the start
+// program and the tests call to drive the stand-in engine.
+using System;
+
+namespace UnityEngine
+{
+    public static class EngineHost
+    {
+        // The builder makes the scene's objects; they wake (Awake, OnEnable) once it has returned.
+        public static void RegisterScene(string name, Action builder)
+        {
+            Loop.scenes[name] = builder;
+        }
+
+        public static void LoadScene(string name)
+        {
+            Application.LoadLevel(name);
+        }
+
+        public static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Loop.RunFrame();
+            }
+        }
+
+        // Frames for that much simulated time, unscaled.
+        public static void RunFor(float simulatedSeconds)
+        {
+            RunFrames((int)Math.Ceiling(simulatedSeconds * 30 - 1e-3));
+        }
+
+        // The loaded objects that have no parent, inactive ones included.
+        public static GameObject[] Roots()
+        {
+            return Loop.objects.FindAll(go => !go.destroyed && go.transform.parent == null).ToArray();
+        }
+
+        public static void Reset()
+        {
+            Loop.Reset();
+        }
+    }
+}
