@@ -24,7 +24,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return holder.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return holder.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return holder.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return holder.GetComponentsInChildren<T>(includeInactive); }
 

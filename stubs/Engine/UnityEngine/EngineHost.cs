@@ -37,6 +37,19 @@ namespace UnityEngine
             return Loop.objects.FindAll(go => !go.destroyed && go.transform.parent == null).ToArray();
         }
 
+        // Makes a built hierarchy a prefab, as an asset is in Unity: outside every scene (no frame
+        // calls, not found, kept across loads); Instantiate gives live copies. Call it once the
+        // hierarchy is complete.
+        public static GameObject MakePrefab(GameObject root)
+        {
+            Loop.objects.Remove(root);
+            foreach (Transform child in root.transform.children)
+            {
+                MakePrefab(child.gameObject);
+            }
+            return root;
+        }
+
         public static void Reset()
         {
             Loop.Reset();

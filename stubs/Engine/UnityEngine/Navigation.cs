@@ -25,12 +25,7 @@ namespace UnityEngine
 
     public sealed class NavMeshPath
     {
-        public NavMeshPathStatus status { get; internal set; }
-
-        public NavMeshPath()
-        {
-            status = NavMeshPathStatus.PathInvalid;
-        }
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
     }
 
     public static class NavMesh

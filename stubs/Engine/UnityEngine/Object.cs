@@ -76,11 +76,6 @@ namespace UnityEngine
             return (T)Clone(original, null);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, (GameObject go) =>
@@ -90,25 +85,10 @@ namespace UnityEngine
             });
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
         // The clone of a GameObject or of a Component's GameObject; the clone's root has no parent.
         static Object Clone(Object original, Action<GameObject> place)
         {
-            GameObject source = original as GameObject;
-            if (source == null && original is Component)
-            {
-                source = ((Component)original).gameObject;
-            }
-            if (source == null)
-            {
-                Object copy = (Object)original.MemberwiseClone();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
+            GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(source, null, map);
             foreach (KeyValuePair<object, object> pair in map)
