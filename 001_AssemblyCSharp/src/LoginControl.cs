@@ -21,9 +21,10 @@ public class LoginControl : MonoBehaviour {
     public LanguageList langList;
     bool isNew = true;
 
-    private string URLPLAYERDETAIL = "http://203.0.113.10/API/player/getplayerdetail.php";
-    private string URLSETPLAYER = "http://203.0.113.10/API/player/setplayerdetail.php";
-    private string URLBANNER = "http://203.0.113.10/API/banner/getbanner.php";
+    public string URLPLAYERDETAIL = "http://203.0.113.10/API/player/getplayerdetail.php";
+    public string URLSETPLAYER = "http://203.0.113.10/API/player/setplayerdetail.php";
+    public string URLBANNER = "http://203.0.113.10/API/banner/getbanner.php";
+    public string URLCOUNTRY = "http://pro.ip-api.com/json/?key=YOUR_IP_API_KEY";
     private ServerConnection serconn;
 
     public GameObject pnlPopUp;
@@ -336,7 +337,7 @@ public class LoginControl : MonoBehaviour {
     public IEnumerator GetCountry()
     {
         txtDebug.text = "GetCountry";
-        WWW www = new WWW("http://pro.ip-api.com/json/?key=YOUR_IP_API_KEY");
+        WWW www = new WWW(URLCOUNTRY);
         yield return www;
 
         if (www.error == null)

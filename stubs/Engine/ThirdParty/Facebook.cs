@@ -1,5 +1,7 @@
-// Stand-in for the Facebook SDK's FB: Init marks it initialized and calls back at once.
+// Stand-in for the Facebook SDK's FB: Init marks it initialized and calls back at once; ActivateApp
+// is logged as one line; nothing is sent.
 using System;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -18,6 +20,7 @@ namespace Facebook.Unity
 
         public static void ActivateApp()
         {
+            Debug.Log("FB.ActivateApp");
         }
     }
 }
