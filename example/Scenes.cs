@@ -102,6 +102,12 @@ public static class Scenes
                 sb.AppendLine("    interactable = " + ((Selectable)c).interactable);
             if (c is Transform)
                 sb.AppendLine("    position = " + ((Transform)c).position + ", scale = " + ((Transform)c).localScale);
+            if (c is Camera)
+                sb.AppendLine("    fieldOfView = " + ((Camera)c).fieldOfView);
+            if (c is Renderer)
+                sb.AppendLine("    materials = " + string.Join(", ", Array.ConvertAll(((Renderer)c).materials, m => m.name + " (" + Name(m.mainTexture) + ")")));
+            if (c is MonoBehaviour && EngineHost.Labels((MonoBehaviour)c).Length > 0)
+                sb.AppendLine("    labels = " + string.Join(" | ", EngineHost.Labels((MonoBehaviour)c)));
             if (c.GetType().Namespace != null)
                 continue;
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static))

@@ -81,6 +81,7 @@ public class BattleSetting : MonoBehaviour {
 	/// each button's first child holding a Text.
 	/// </summary>
 	void Awake () {
+		GetCurrent();
 		if(current.graphic == 0){
 			btnGraphic1.interactable = false;
 			btnGraphic2.interactable = true;

@@ -42,7 +42,7 @@ public class MasterSceneControl : MonoBehaviour {
 		// Stopping the running tween first keeps two fades from writing the alpha at once.
 		iTween.Stop (curtain);
 		// Starts from the current alpha, so an interrupted fade continues without a jump.
-		iTween.ValueTo(curtain, iTween.Hash("from", curtain.GetComponent<Image> ().color.a, "to", 0, "time", 1f, "onupdate", "SetAlpha", "onupdatetarget", curtain));
+		iTween.ValueTo(curtain, iTween.Hash("from", curtain.GetComponent<Image> ().color.a*100, "to", 0, "time", 1f, "onupdate", "SetAlpha", "onupdatetarget", curtain));
 		loading.SetActive (false);
 	}
 
@@ -56,7 +56,7 @@ public class MasterSceneControl : MonoBehaviour {
 
 	public void HideCurtain(){
 		iTween.Stop (curtain);
-		iTween.ValueTo(curtain, iTween.Hash("from", curtain.GetComponent<Image> ().color.a, "to", 0, "time", 0.1f, "delay", 0.2f, "onupdate", "SetAlpha", "onupdatetarget", curtain, "easetype", iTween.EaseType.linear));
+		iTween.ValueTo(curtain, iTween.Hash("from", curtain.GetComponent<Image> ().color.a*100, "to", 0, "time", 0.1f, "delay", 0.2f, "onupdate", "SetAlpha", "onupdatetarget", curtain, "easetype", iTween.EaseType.linear));
 	}
 
 	public void ShowLoadingWithCurtain(){

@@ -20,7 +20,7 @@ public class StalkerControl : MonoBehaviour {
 			if (Vector3.Distance (target.transform.position, this.transform.position) < 0.2f){
 				isMoving = false;
 			}
-			this.transform.Translate(this.transform.forward*0.15f);
+			this.transform.Translate(Vector3.forward*0.15f);
 		} else {
 			if (Vector3.Distance (target.transform.position, this.transform.position) > 3.0f){
 				isMoving = true;

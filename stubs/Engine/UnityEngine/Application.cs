@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Application (scene loads, persistentDataPath), AsyncOperation, Screen,
 // SleepTimeout, QualitySettings and GUILayout.
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -80,11 +81,23 @@ namespace UnityEngine
         }
     }
 
-    // Immediate-mode GUI draws nothing here: there is no screen.
+    // Immediate-mode GUI draws nothing here: there is no screen. The labels each script's OnGUI drew in
+    // the last frame are kept for the host to show.
     public static class GUILayout
     {
+        internal static readonly Dictionary<MonoBehaviour, List<string>> drawn = new Dictionary<MonoBehaviour, List<string>>();
+        internal static MonoBehaviour drawing;
+
         public static void Label(string text)
         {
+            if (drawing != null)
+            {
+                if (!drawn.ContainsKey(drawing))
+                {
+                    drawn[drawing] = new List<string>();
+                }
+                drawn[drawing].Add(text);
+            }
         }
     }
 

@@ -1,6 +1,7 @@
 // Stand-in for the engine's host side (the player that loads scenes and runs frames): what the start
 // program and the tests call to drive the stand-in engine.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -48,6 +49,13 @@ namespace UnityEngine
                 MakePrefab(child.gameObject);
             }
             return root;
+        }
+
+        // The labels the script's OnGUI drew in the last frame.
+        public static string[] Labels(MonoBehaviour script)
+        {
+            List<string> labels;
+            return GUILayout.drawn.TryGetValue(script, out labels) ? labels.ToArray() : new string[0];
         }
 
         public static void Reset()

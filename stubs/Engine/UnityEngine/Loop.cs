@@ -344,6 +344,16 @@ namespace UnityEngine
                     Message(mb, "LateUpdate");
                 }
             }
+            GUILayout.drawn.Clear();
+            foreach (MonoBehaviour mb in Live())
+            {
+                if (mb.hasStarted && mb.isLive)
+                {
+                    GUILayout.drawing = mb;
+                    Message(mb, "OnGUI");
+                }
+            }
+            GUILayout.drawing = null;
             ProcessDestroy();
             KeyValuePair<string, AsyncOperation>[] loads = pendingLoads.ToArray();
             pendingLoads.Clear();
