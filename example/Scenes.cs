@@ -105,7 +105,7 @@ public static class Scenes
             if (c is Camera)
                 sb.AppendLine("    fieldOfView = " + ((Camera)c).fieldOfView);
             if (c is Renderer)
-                sb.AppendLine("    materials = " + string.Join(", ", Array.ConvertAll(((Renderer)c).materials, m => m.name + " (" + Name(m.mainTexture) + ")")));
+                sb.AppendLine("    materials = " + string.Join(", ", Array.ConvertAll(((Renderer)c).materials, m => m == null ? "null" : m.name + " (" + Name(m.mainTexture) + ")")));
             if (c is MonoBehaviour && EngineHost.Labels((MonoBehaviour)c).Length > 0)
                 sb.AppendLine("    labels = " + string.Join(" | ", EngineHost.Labels((MonoBehaviour)c)));
             if (c.GetType().Namespace != null)

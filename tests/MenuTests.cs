@@ -126,6 +126,7 @@ public class MenuTests
     public void AnAdPays300CoinsOnlyWhenWatched(string ads, int coins, string alert, string logged)
     {
         TestHost.Fresh();
+        LocalizationText.SetLanguage("EN");
         string was = Environment.GetEnvironmentVariable("GAME_ADS");
         Environment.SetEnvironmentVariable("GAME_ADS", ads);
         try
@@ -173,7 +174,8 @@ public class MenuTests
         EngineHost.RegisterScene("megaland", () => Scenes.Make("megaland"));
         Play("load loadingMenu", "wait 0.1", "tap Picker clicked 1");
         Button[] buttons = Get<PickerControl>("Picker").btnRobos;
-        Assert.Equal(new[] { true, false, true }, Array.ConvertAll(buttons, b => b.interactable));
+        for (int i = 0; i < buttons.Length; i++)
+            Assert.Equal(i != 1, buttons[i].interactable);
         Robot picked = Get<RoboList>("Picker").robos[1];
         Play("tap Picker Play");
         Assert.Equal("loadingGame", Scene());

@@ -485,7 +485,7 @@ namespace UnityEngine
         static void LoadScene(string name, bool additive, AsyncOperation op)
         {
             Action builder;
-            if (!scenes.TryGetValue(name, out builder))
+            if (name == null || !scenes.TryGetValue(name, out builder))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
