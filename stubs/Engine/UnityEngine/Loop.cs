@@ -344,6 +344,16 @@ namespace UnityEngine
                     Message(mb, "LateUpdate");
                 }
             }
+            GUILayout.drawn.Clear();
+            foreach (MonoBehaviour mb in Live())
+            {
+                if (mb.hasStarted && mb.isLive)
+                {
+                    GUILayout.drawing = mb;
+                    Message(mb, "OnGUI");
+                }
+            }
+            GUILayout.drawing = null;
             ProcessDestroy();
             KeyValuePair<string, AsyncOperation>[] loads = pendingLoads.ToArray();
             pendingLoads.Clear();
@@ -475,7 +485,7 @@ namespace UnityEngine
         static void LoadScene(string name, bool additive, AsyncOperation op)
         {
             Action builder;
-            if (!scenes.TryGetValue(name, out builder))
+            if (name == null || !scenes.TryGetValue(name, out builder))
             {
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
