@@ -1,6 +1,6 @@
 // Stand-in for UNet's NetworkManager, NetworkLobbyManager and NetworkLobbyPlayer, in process:
-// StartHost makes this game the server and a client, StartClient enters as if connected; either
-// enters the lobby with this game's own player. The manager's object is kept across scene loads.
+// StartHost makes this game the server and a client; StartClient joins a host of this process at
+// networkAddress, else enters as if connected; either enters the lobby with this game's own player. The manager's object is kept across scene loads.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
@@ -46,7 +46,9 @@ namespace UnityEngine.Networking
         public GameObject gamePlayerPrefab;
         public int maxPlayers = 4;
 
-        readonly List<NetworkLobbyPlayer> lobbyPlayers = new List<NetworkLobbyPlayer>();
+        static NetworkLobbyManager hosting;
+        NetworkLobbyManager server;
+        List<NetworkLobbyPlayer> lobbyPlayers = new List<NetworkLobbyPlayer>();
 
         public override int numPlayers
         {
@@ -55,16 +57,23 @@ namespace UnityEngine.Networking
 
         public override void StartHost()
         {
-            EnterLobby();
+            hosting = this;
+            EnterLobby(this);
         }
 
+        // The lobby of the host of this process at networkAddress, else a lobby of this game alone.
         public override void StartClient()
         {
-            EnterLobby();
+            bool here = hosting != null && hosting != this && (networkAddress == "localhost" || networkAddress == Network.player.ipAddress);
+            EnterLobby(here ? hosting : this);
         }
 
         public override void StopHost()
         {
+            if (hosting == this)
+            {
+                hosting = null;
+            }
             LeaveLobby();
         }
 
@@ -100,9 +109,11 @@ namespace UnityEngine.Networking
             return true;
         }
 
-        void EnterLobby()
+        void EnterLobby(NetworkLobbyManager lobbyServer)
         {
             DontDestroyOnLoad(gameObject);
+            server = lobbyServer;
+            lobbyPlayers = server.lobbyPlayers;
             NetworkLobbyPlayer player = Instantiate(lobbyPlayerPrefab.gameObject).GetComponent<NetworkLobbyPlayer>();
             player.transform.SetParent(transform, false);
             player.gameObject.SetActive(true);
@@ -115,11 +126,12 @@ namespace UnityEngine.Networking
         void LeaveLobby()
         {
             OnLobbyClientExit();
-            foreach (NetworkLobbyPlayer player in lobbyPlayers)
+            foreach (NetworkLobbyPlayer player in lobbyPlayers.FindAll(p => p.lobby == this))
             {
                 Destroy(player.gameObject);
+                lobbyPlayers.Remove(player);
             }
-            lobbyPlayers.Clear();
+            lobbyPlayers = new List<NetworkLobbyPlayer>();
             if (SceneManager.GetActiveScene().name != lobbyScene)
             {
                 // The lobby scene brings its own manager.
@@ -137,7 +149,7 @@ namespace UnityEngine.Networking
                     return;
                 }
             }
-            OnLobbyServerPlayersReady();
+            server.OnLobbyServerPlayersReady();
         }
 
         IEnumerator ChangeScene(string sceneName)
@@ -164,7 +176,7 @@ namespace UnityEngine.Networking
                     controller.unetView = new NetworkIdentity();
                     controller.unetView.isLocalPlayer = true;
                     conn.playerControllers.Add(controller);
-                    OnLobbyClientSceneChanged(conn);
+                    player.lobby.OnLobbyClientSceneChanged(conn);
                 }
             }
         }
