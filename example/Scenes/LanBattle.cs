@@ -1,6 +1,6 @@
 // The LAN battle scene "lanBattle" (the lobby's playScene): ControlScript with LANBattleSceneControl
 // (pilot portraits, charge bar, charge sounds, hit-flash lens), the camera and the stick;
-// and the LAN robot prefabs (RoboScript switched off, LANRoboScript driving) in the RoboList that
+// and the LAN robot prefabs (LANRoboScript driving, RoboScript switching itself off) in the RoboList that
 // the lobby's player prefabs carry. Each game player spawns its robot when the lobby host starts.
 using UnityEngine;
 using UnityEngine.UI;

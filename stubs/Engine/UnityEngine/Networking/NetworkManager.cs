@@ -1,6 +1,7 @@
 // Stand-in for UNet's NetworkManager, NetworkLobbyManager and NetworkLobbyPlayer, in process:
 // StartHost makes this game the server and a client; StartClient joins a host of this process at
-// networkAddress, else enters as if connected; either enters the lobby with this game's own player. The manager's object is kept across scene loads.
+// networkAddress, else enters as if connected; either enters the lobby with this game's own player.
+// The manager's object is kept across scene loads.
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
