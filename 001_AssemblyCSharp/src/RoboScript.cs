@@ -1569,7 +1569,7 @@ public class RoboScript : MonoBehaviour
             }
             for (int i = 0; i < 1; i++)
             {
-                GameObject cObj = battleScript.getPooledEffect(battleScript.smallCoin.name);
+                GameObject cObj = battleScript.getPooledEffect(battleScript.smallCoin.name, false);
                 Vector3 pos = new Vector3(
                     transform.position.x + Random.Range(-3f, 3f),
                     transform.position.y + 0.5f,

@@ -45,9 +45,9 @@ namespace UnityEngine
         }
     }
 
-    // Each frame an enabled agent follows its destination at its speed, turning toward it at its
-    // angular speed, unless stopped; otherwise it moves by the velocity it was given, which dies
-    // away at its acceleration.
+    // Each frame an enabled agent, standing on the ground, follows its destination at its speed,
+    // turning toward it at its angular speed, unless stopped; otherwise it moves by the velocity it
+    // was given, which dies away at its acceleration.
     public sealed class NavMeshAgent : Behaviour
     {
         public float speed = 3.5f;
@@ -121,6 +121,7 @@ namespace UnityEngine
         {
             float dt = Time.deltaTime;
             Vector3 pos = transform.position;
+            pos.y = 0;
             if (hasPath && !stopped)
             {
                 Vector3 to = destination - pos;
