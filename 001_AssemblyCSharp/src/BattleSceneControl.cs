@@ -947,11 +947,10 @@ public class BattleSceneControl: MasterSceneControl
         PlayerData.GetCurrent().lastStage = currStage+1;
         PlayerData.GetCurrent().lastTime = (int)warTime;
 
-        SaveLoad.Save();
 
         achievementMgr.EditHighestScore(Mathf.CeilToInt((float)point));
         achievementMgr.AddProgress(Achievement.AchievType.play, null, -1);
-
+        SaveLoad.Save();
 
         SaveScore();
     }

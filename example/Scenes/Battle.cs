@@ -290,6 +290,7 @@ namespace Example.Scenes
             GameObject hp = Make("hpBar", marker);
             Add<Image>("segment", Add<Image>("fill", Make("frame", hp)).gameObject);
             Label("txtName", hp);
+            hp.SetActive(false);
 
             bsc.lensFilter = Add<BattleLensFilter>("LensFilter", canvas);
             bsc.lensFilter.gameObject.AddComponent<Image>().color = new Color(0, 0, 0, 156f / 255);
