@@ -1,11 +1,12 @@
 // Stand-in for CodeStage.AntiCheat's ObscuredInt, ObscuredFloat and ObscuredBool: each value is
-// kept XOR-masked with a random key and converts implicitly to and from its plain type.
+// kept XOR-masked with a random key and converts implicitly to and from its plain type; the numbers
+// format as their plain values do (string.Format("{0:#,0}", ...)).
 using System;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt
+    public struct ObscuredInt : IFormattable
     {
         int key;
         int hidden;
@@ -40,10 +41,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         {
             return ((int)this).ToString();
         }
+
+        public string ToString(string format, IFormatProvider provider)
+        {
+            return ((int)this).ToString(format, provider);
+        }
     }
 
     [Serializable]
-    public struct ObscuredFloat
+    public struct ObscuredFloat : IFormattable
     {
         int key;
         int hidden;
@@ -67,6 +73,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override string ToString()
         {
             return ((float)this).ToString();
+        }
+
+        public string ToString(string format, IFormatProvider provider)
+        {
+            return ((float)this).ToString(format, provider);
         }
     }
 
