@@ -65,7 +65,8 @@ sealed class Battle : IDisposable
 
     public void NoError()
     {
-        Assert.DoesNotContain("Error:", Log.ToString());
+        string log = Log.ToString();
+        Assert.True(!log.Contains("Error:"), log.Substring(Math.Max(0, log.IndexOf("Error:") - 1500), Math.Min(2500, log.Length - Math.Max(0, log.IndexOf("Error:") - 1500))));
     }
 
     public void Dispose()
@@ -231,9 +232,11 @@ public class BattleTests
         using Battle b = new Battle();
         b.Run("wait 7.2");
         GameObject alien = b.Bsc.enemies[0];
-        float far = Vector3.Distance(alien.transform.position, b.Robo.transform.position);
-        b.Run("wait 3.5");
-        Assert.True(Vector3.Distance(alien.transform.position, b.Robo.transform.position) < far - 3);
+        Vector3 from = alien.transform.position;
+        // Walking away leaves an alien behind the camera's view: a marker shows it at the edge.
+        b.Run("input mouse 200 200 down", "tap pnlJoystick ShowJoystick", "input mouse 200 260 down", "tap pnlJoystick DragJoystick", "wait 3.5", "tap pnlJoystick HideJoystick");
+        Assert.True(Array.Exists(b.Bsc.eIndicator.GetComponentsInChildren<Image>(), i => i.name == "marker(Clone)"), "off-screen marker");
+        Assert.True(Vector3.Distance(alien.transform.position, from) > 3, "the alien chases");
         Assert.True(b.WaitFor(() => b.Robo.shieldRem < 3, 10));
         Assert.Equal(1200f, (float)b.Robo.HPrem);
         Assert.True(b.WaitFor(() => b.Robo.HPrem < 1200, 10));
@@ -256,16 +259,16 @@ public class BattleTests
         b.Run("wait 1");
         // The boss comes out of the pool as the spawner takes it.
         GameObject boss = GameObject.Find("Spawner").GetComponent<EnemyPool>().GetObjectForType("robots_Gorgon", true);
-        boss.transform.position = new Vector3(7.4f, 0, -40);
+        boss.transform.position = new Vector3(7.4f, 0, -20);
         boss.GetComponent<RoboScript>().Reset();
         b.Bsc.enemies.Add(boss);
-        b.Run("wait 1");
+        b.Run("wait 0.1");
         Transform marker = b.Bsc.bIndicator.transform.GetChild(2);
-        Assert.True(marker.gameObject.activeSelf);
+        Assert.True(marker.GetChild(0).gameObject.activeSelf && !marker.GetChild(1).gameObject.activeSelf, "off-screen arrow");
+        Assert.True(b.WaitFor(() => marker.GetChild(1).gameObject.activeSelf, 10));
         Assert.Equal("Gorgon", marker.GetChild(1).GetChild(1).GetComponent<Text>().text);
         Assert.Equal(4, marker.GetChild(1).GetChild(0).GetChild(0).childCount);
-        Assert.True(b.WaitFor(() => b.Robo.shieldRem < b.Robo.shield, 10));
-        Assert.True(b.Robo.isStun);
+        Assert.True(b.WaitFor(() => b.Robo.isStun, 20), "the boss's hit stuns");
         Assert.True(boss.transform.position.z < -50);
 
         b.Run("input button Attack down");

@@ -65,10 +65,12 @@ namespace Example.Scenes
                 bsc.powerUps[i] = PowerUp("pu" + pus[i], (PowerUpType)i);
                 bsc.puEffects[i] = Robots.Effect("fxPu" + pus[i], 1f, true);
             }
-            // Start adds one of each power-up to the pool; two more each let a kind drop again while
-            // one still waits on the ground.
+            // Start adds one of each power-up to the pool and four hit effects; two more power-ups each
+            // let a kind drop again while one still waits on the ground, and four more hit effects serve
+            // a crowd of hits (robot, aliens and bullets draw on them at once).
             pool.objectPrefabs.AddRange(bsc.powerUps);
             pool.objectPrefabs.AddRange(bsc.powerUps);
+            pool.objectPrefabs.AddRange(new[] { bsc.hitEffects[0], bsc.hitEffects[0], bsc.hitEffects[0], bsc.hitEffects[0] });
             bsc.smallCoin = Coin("coinSmall", CoinType.small);
             bsc.medCoin = Coin("coinMed", CoinType.med);
             bsc.bigCoin = Coin("coinBig", CoinType.big);
@@ -92,7 +94,7 @@ namespace Example.Scenes
             bsc.myCamera.tag = "MainCamera";
             bsc.myCamera.transform.position = new Vector3(7.4f, 22, -84.3f);
             bsc.myCamera.transform.eulerAngles = new Vector3(40, 0, 0);
-            bsc.myCamera.AddComponent<Camera>();
+            bsc.myCamera.AddComponent<Camera>().fieldOfView = 40;
             CameraControl cc = bsc.myCamera.AddComponent<CameraControl>();
             cc.camDist = 25;
             cc.minX = -20;
