@@ -65,12 +65,13 @@ namespace Example.Scenes
                 bsc.powerUps[i] = PowerUp("pu" + pus[i], (PowerUpType)i);
                 bsc.puEffects[i] = Robots.Effect("fxPu" + pus[i], 1f, true);
             }
-            // Start adds one of each power-up to the pool and four hit effects; two more power-ups each
-            // let a kind drop again while one still waits on the ground, and four more hit effects serve
-            // a crowd of hits (robot, aliens and bullets draw on them at once).
+            // Start adds one of each power-up to the pool, four of each hit effect and three shields. Two
+            // more power-ups each let a kind drop again while one still waits on the ground; six more
+            // hits and shields serve the whole pool of aliens striking the robot in one frame.
             pool.objectPrefabs.AddRange(bsc.powerUps);
             pool.objectPrefabs.AddRange(bsc.powerUps);
-            pool.objectPrefabs.AddRange(new[] { bsc.hitEffects[0], bsc.hitEffects[0], bsc.hitEffects[0], bsc.hitEffects[0] });
+            for (int i = 0; i < 6; i++)
+                pool.objectPrefabs.AddRange(new[] { bsc.hitEffects[0], bsc.hitEffects[1], bsc.shieldEffects[0] });
             bsc.smallCoin = Coin("coinSmall", CoinType.small);
             bsc.medCoin = Coin("coinMed", CoinType.med);
             bsc.bigCoin = Coin("coinBig", CoinType.big);
