@@ -31,7 +31,7 @@ namespace Example.Scenes
             control.AddComponent<ScoreHelper>();
             bsc.achievementMgr = control.AddComponent<AchievementManager>();
             bsc.achievementMgr.achievementList = control.AddComponent<AchievementList>();
-            bsc.achievementMgr.achievementList.list = Achievements();
+            bsc.achievementMgr.achievementList.list = MenuScene.Achievements();
             QuestHandler qh = control.AddComponent<QuestHandler>();
             qh.quests = new[]
             {
@@ -431,27 +431,6 @@ namespace Example.Scenes
             go.AddComponent<ParticleObject>();
             go.AddComponent<Coin>().tipe = tipe;
             return EngineHost.MakePrefab(go);
-        }
-
-        // The player's achievements, in the order of their progress (the menu's list).
-        internal static List<Achievement> Achievements()
-        {
-            return new List<Achievement>
-            {
-                Ach(Achievement.AchievType.mob, "ACH_KILL_", 10, 50, 200),
-                Ach(Achievement.AchievType.play, "ACH_PLAY_", 1, 10, 50),
-                Ach(Achievement.AchievType.completion, "ACH_MAP_", 1, 5),
-                Ach(Achievement.AchievType.ads, "ACH_ADS_", 1, 10),
-                Ach(Achievement.AchievType.score, "ACH_SCORE_", 1000, 5000, 20000)
-            };
-        }
-
-        static Achievement Ach(Achievement.AchievType type, string title, params int[] goals)
-        {
-            Achievement a = new Achievement { type = type, details = new List<Achievement.Detail>() };
-            for (int i = 0; i < goals.Length; i++)
-                a.details.Add(new Achievement.Detail { title = title + (i + 1), goal = goals[i] });
-            return a;
         }
 
         static AudioSource Sound(string name, GameObject parent)
