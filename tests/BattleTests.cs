@@ -485,19 +485,4 @@ public class BattleTests
         Assert.True(ach[4].adps[1].currProgress > 1000);
         b.NoError();
     }
-
-    [Fact]
-    public void Job29_ScoreUploadedAsGameScore()
-    {
-        using Battle b = new Battle();
-        int before = Parse.ParseObject.SavedObjects.Count;
-        b.Bsc.GetComponent<AssemblyCSharp.ScoreHelper>().SaveData("fb7", 1234, 82, 0);
-        b.Run("wait 0.2");
-        Assert.Equal(before + 1, Parse.ParseObject.SavedObjects.Count);
-        Parse.ParseObject score = Parse.ParseObject.SavedObjects[before];
-        Assert.Equal("GameScore", score.ClassName);
-        Assert.Equal(1234, score["score"]);
-        Assert.Equal("fb7", score["fbid"]);
-        b.NoError();
-    }
 }

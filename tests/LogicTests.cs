@@ -197,49 +197,6 @@ public class LogicTests
         Assert.Equal(8, PlayerData.GetCurrent().GetTotalAchievement());
     }
 
-    [Fact]
-    public void PlayHandsOnThePickedRobotAndMap()
-    {
-        TestHost.Fresh();
-        bool loaded = false;
-        EngineHost.RegisterScene("loadingGame", () => loaded = true);
-        PlayerData player = PlayerData.GetCurrent();
-        player.UnlockRobo(1, 0);
-        player.GetRoboStat(1).atk = 2;
-        player.pickedMap = 1;
-
-        GameObject picker = new GameObject("Picker");
-        picker.AddComponent<AudioSource>();
-        RoboList robos = picker.AddComponent<RoboList>();
-        robos.robos = new Robot[2];
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject model = new GameObject("robo" + i);
-            model.AddComponent<RoboScript>();
-            robos.robos[i] = new Robot { roboScript = EngineHost.MakePrefab(model).GetComponent<RoboScript>(), pilot = i, skills = new Skill[3] };
-        }
-        picker.AddComponent<MapList>().mapList = new List<Map> { new Map { scene = "megaland" }, new Map { scene = "snowstorm" } };
-        PickerControl control = picker.AddComponent<PickerControl>();
-        control.btnRobos = new[] { new GameObject("btn0").AddComponent<Button>(), new GameObject("btn1").AddComponent<Button>() };
-
-        string log = Logged(() =>
-        {
-            EngineHost.RunFrames(1);
-            control.clicked(1);
-            Assert.True(control.btnRobos[0].interactable && !control.btnRobos[1].interactable);
-            control.Play();
-        });
-        BattleSceneControl.pickedRobo = 0;
-        Assert.DoesNotContain("Error:", log);
-        Assert.True(loaded);
-        Assert.Same(robos.robos[1].roboScript.gameObject, BattleSceneControl.roboPrefab);
-        Assert.Same(robos.robos[1].skills, BattleSceneControl.skillIcons);
-        Assert.Equal(1, (int)BattleSceneControl.pilot);
-        Assert.Equal(2, BattleSceneControl.addStat.atk);
-        Assert.Empty(BattleSceneControl.boughtItems);
-        Assert.Equal("snowstorm", LoadingScreen.battleSceneName);
-    }
-
     // Job 29.
     [Fact]
     public void EachQueuedScoreIsUploadedOnceAsAGameScore()

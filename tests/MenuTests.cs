@@ -177,11 +177,13 @@ public class MenuTests
         for (int i = 0; i < buttons.Length; i++)
             Assert.Equal(i != 1, buttons[i].interactable);
         Robot picked = Get<RoboList>("Picker").robos[1];
+        PlayerData.GetCurrent().UnlockRobo(1, 0);
         Play("tap Picker Play");
         Assert.Equal("loadingGame", Scene());
         Assert.Same(picked.roboScript.gameObject, BattleSceneControl.roboPrefab);
         Assert.Same(picked.skills, BattleSceneControl.skillIcons);
         Assert.Equal(1, (int)BattleSceneControl.pilot);
+        Assert.Same(PlayerData.current.GetRoboStat(1), BattleSceneControl.addStat);
         Assert.Empty(BattleSceneControl.boughtItems);
         Assert.Equal("megaland", LoadingScreen.battleSceneName);
     }

@@ -14,6 +14,7 @@ public static class TestHost
         Scenes.RegisterAll();
         PlayerData.current = null;
         BattleSetting.current = null;
+        BattleSceneControl.pickedRobo = 0;
         return dir;
     }
 }
