@@ -60,7 +60,7 @@ public static class Program
                 SetInput(w);
                 break;
             case "show":
-                Console.Write(Scenes.Show(Scenes.Find(w[1])));
+                Console.Write(Scenes.Show(Scenes.Find(line.Substring(5).Trim())));
                 break;
             default:
                 Console.WriteLine("unknown command: " + w[0]);

@@ -162,11 +162,17 @@ public class BattleTests
 
         b.Run("input mouse 200 140 down", "tap pnlJoystick DragJoystick", "wait 0.5");
         Assert.Equal(180f, b.Robo.transform.eulerAngles.y, 1);
-        b.Run("tap pnlJoystick HideJoystick");
+        b.Run("input mouse 200 140 up", "tap pnlJoystick HideJoystick");
         Vector3 stop = b.Robo.transform.position;
         b.Run("wait 1");
         Assert.False(b.Bsc.joystick.transform.GetChild(0).gameObject.activeSelf);
         Assert.True(Vector3.Distance(stop, b.Robo.transform.position) < 0.3f);
+
+        b.Run("input touch 0 200 200 began", "tap pnlJoystick ShowJoystick", "input touch 0 200 260 moved", "tap pnlJoystick DragJoystick", "wait 0.5");
+        Assert.Equal(0f, b.Robo.transform.eulerAngles.y, 1);
+        b.Run("input touch 0 200 260 ended", "tap pnlJoystick HideJoystick", "wait 0.5");
+        Assert.False(b.Bsc.joystick.transform.GetChild(0).gameObject.activeSelf);
+        stop = b.Robo.transform.position;
 
         b.Run("tap ControlScript Pause", "tap ControlScript openSetting", "tap pnlSetting SetController 1", "tap ControlScript Pause", "wait 1");
         Assert.True(b.Bsc.dpad.activeSelf && !b.Bsc.joystick.activeSelf);

@@ -249,13 +249,14 @@ public class MenuTests
     public void LoadingScreenShowsOneSetTurnsItsTextsAndLoadsTheBattleBeside()
     {
         TestHost.Fresh();
-        EngineHost.RegisterScene("megaland", () => Scenes.Make("megaland"));
+        // As the battle does, the loaded scene hides CanvasLoading.
+        EngineHost.RegisterScene("megaland", () => { Scenes.Make("megaland"); GameObject.Find("CanvasLoading").SetActive(false); });
         LoadingScreen.battleSceneName = "megaland";
         string log = Play("load loadingGame", "wait 0.1");
         Assert.Contains("Loading complete", log);
         Assert.NotNull(GameObject.Find("megaland"));
         Assert.False(Scenes.Find("LoadingCamera").activeSelf);
-        LoadingScreen screen = Get<LoadingScreen>("CanvasLoading");
+        LoadingScreen screen = Get<LoadingScreen>("LoadingControl");
         LoadingSet shown = screen.sets.Find(s => s.imgMain.transform.parent.gameObject.activeSelf);
         Assert.Single(screen.sets, s => s.imgMain.transform.parent.gameObject.activeSelf);
 

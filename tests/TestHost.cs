@@ -15,6 +15,7 @@ public static class TestHost
         PlayerData.current = null;
         BattleSetting.current = null;
         BattleSceneControl.pickedRobo = 0;
+        LocalizationText.SetLanguage("EN");
         return dir;
     }
 }

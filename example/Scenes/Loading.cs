@@ -1,6 +1,7 @@
-// The scene "loadingGame": LoadingScreen on CanvasLoading (the battle hides it once it starts) shows one
-// of its sets, turns their texts and the loading text, and loads the battle scene beside it;
-// LoadingIconControl walks the robot and spins the loading sign; the loading camera goes off then.
+// The scene "loadingGame": LoadingScreen (on its own object: the battle hides CanvasLoading as it
+// starts, which would stop the loading coroutine) shows one of CanvasLoading's sets, turns their texts
+// and the loading text, and loads the battle scene beside it; LoadingIconControl walks the robot and
+// spins the loading sign; the loading camera goes off then.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,7 +19,7 @@ namespace Example.Scenes
         static void Build()
         {
             GameObject canvas = Make("CanvasLoading");
-            LoadingScreen screen = canvas.AddComponent<LoadingScreen>();
+            LoadingScreen screen = Add<LoadingScreen>("LoadingControl");
             screen.camera = Make("LoadingCamera");
             screen.camera.AddComponent<Camera>();
             screen.sets = new List<LoadingSet>();

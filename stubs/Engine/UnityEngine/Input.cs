@@ -62,6 +62,11 @@ namespace UnityEngine
         {
             touches.RemoveAll(t => t.fingerId == fingerId);
             touches.Add(new Touch { fingerId = fingerId, position = new Vector2(x, y), phase = phase });
+            // As on a device (Input.simulateMouseWithTouches), the first finger also drives the mouse.
+            if (fingerId == 0)
+            {
+                SetMouse(x, y, 0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
+            }
         }
 
         public static void ClearTouches()
