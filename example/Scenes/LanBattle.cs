@@ -89,22 +89,14 @@ namespace Example.Scenes
 
         static RoboScript MakeRobot(int code)
         {
-            GameObject robo = Make("lanRobo" + code);
-            // Child 0 is the rig RoboAnatomy reads, child 1 the skinned mesh, child 2 the shadow.
-            GameObject neck = Path(robo, "Bip001/Bip001 Pelvis/Bip001 Spine/Bip001 Neck");
-            Path(neck, "Bip001 R Clavicle/Bip001 R UpperArm/Bip001 R Forearm/Bip001 R Hand/Weapon  R Hand");
-            Path(neck, "Bip001 L Clavicle/Bip001 L UpperArm/Bip001 L Forearm/Bip001 L Hand/Weapon  L Hand");
-            Path(neck, "Bip001 Head/Player Seat");
-            Path(neck, "Bip001 Head/Face Effects");
-            Path(neck.transform.parent.gameObject, "Bip001 L Thigh/Bip001 L Calf/Bip001 L Foot/Foot L Effect");
-            Path(neck.transform.parent.gameObject, "Bip001 R Thigh/Bip001 R Calf/Bip001 R Foot/Foot R Effect");
-            Add<SkinnedMeshRenderer>("mesh", robo).material = new Material { name = "robo" + code + "_skin0" };
-            Make("shadow", robo);
-
-            // LANRoboScript drives the robot. RoboScript switches itself off in its Start (no
-            // BattleSceneControl here); LANRoboScript reads its defSpd, and as it gets the same
-            // messages, its PlayVoice plays the same voices.
-            RoboScript single = robo.AddComponent<RoboScript>();
+            // The single-player robots' body: children 1 skinned mesh and 2 shadow, the rig RoboAnatomy
+            // reads, Animator, NavMeshAgent, AudioSource, BoxCollider. LANRoboScript drives the robot.
+            // RoboScript switches itself off in its Start (no BattleSceneControl here); LANRoboScript
+            // reads its defSpd, and as it gets the same messages, its PlayVoice plays the same voices.
+            RoboScript single = Robots.Body("lanRobo" + code, null);
+            GameObject robo = single.gameObject;
+            robo.SetActive(true);
+            robo.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().material = new Material { name = "robo" + code + "_skin0" };
             single.defSpd = 3.5f;
             LANRoboScript lan = robo.AddComponent<LANRoboScript>();
             lan.HP = 2000;
@@ -115,31 +107,17 @@ namespace Example.Scenes
                 lan.chargeAOE[i] = Add<ParticleSystem>("chargeAura" + (i + 1), robo);
             }
             lan.voices = single.voices = new[] { new AudioClip { name = "voice_attack" }, new AudioClip { name = "voice_charged" } };
-            robo.AddComponent<NavMeshAgent>();
-            robo.AddComponent<AudioSource>();
-            robo.AddComponent<BoxCollider>();
 
             // The clips' animation events reach RoboScript too, whose PrepareAttack and specialAttack
             // need the single-player battle: the LAN clips voice the held attack and the charge's
             // releases.
-            Animator animator = robo.AddComponent<Animator>();
+            Animator animator = robo.GetComponent<Animator>();
             animator.AddEvent("isAttack", 0.05f, "PlayVoice", 0);
             animator.AddEvent("upattack", 0.05f, "PlayVoice", 1);
             animator.AddEvent("attack", 0.05f, "PlayVoice", 1);
             animator.AddEvent("specialattack", 0.05f, "PlayVoice", 1);
             EngineHost.MakePrefab(robo);
             return single;
-        }
-
-        // Makes the objects of a slash-separated path under parent that are not there yet; returns the last.
-        static GameObject Path(GameObject parent, string path)
-        {
-            foreach (string name in path.Split('/'))
-            {
-                Transform next = parent.transform.Find(name);
-                parent = next != null ? next.gameObject : Make(name, parent);
-            }
-            return parent;
         }
     }
 
