@@ -297,7 +297,7 @@ public class LanTests : IDisposable
     {
         GameObject robo = HostAndStart();
         LANBattleSceneControl control = GameObject.Find("ControlScript").GetComponent<LANBattleSceneControl>();
-        float[,] cases = { { 1, 0, 90 }, { -1, 0, 270 }, { 0, 1, 0 }, { 0, -1, 180 }, { 1, 1, 45 }, { 1, -1, 135 }, { -1, -1, 225 }, { -1, 1, 315 } };
+        float[,] cases = { { 1, 0, 90 }, { -1, 0, 270 }, { 0, 1, 0 }, { 0, -1, 180 }, { 100, 50, 63.43f }, { 1, -1, 135 }, { -1, -1, 225 }, { -1, 1, 315 } };
         for (int i = 0; i < cases.GetLength(0); i++)
         {
             control.MoveRobo(new Vector2(cases[i, 0], cases[i, 1]));

@@ -44,11 +44,15 @@ public class PlayerDataTests
         PlayerData p = PlayerData.GetCurrent();
         p.UnlockRobo(1, 0);
         p.GetRoboStat(1).hp = 4;
+        p.GetRoboStat(1).sld = 2;
+        p.GetRoboStat(1).spd = 3;
         string robos = p.GetUnlockedRobo();
-        Assert.Equal("0;0;1;0;0;0;0;0;&&1;0;1;0;4;0;0;0;&&", robos);
+        Assert.Equal("0;0;1;0;0;0;0;0;&&1;0;1;0;4;0;2;3;&&", robos);
         p.SetUnlockedRobo(robos);
         Assert.Equal(2, p.unlockedRobos.Count);
         Assert.Equal(4, p.GetRoboStat(1).hp);
+        Assert.Equal(2, p.GetRoboStat(1).sld);
+        Assert.Equal(3, p.GetRoboStat(1).spd);
         Assert.Equal(2, PlayerData.GetUnlockedRoboCount(robos));
 
         p.SetMyAchievement("1;1;10;1;0;3;0;&&0;0;2;0;&&");

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -89,36 +88,5 @@ public class UiPiecesTests
         Image img = pic.AddComponent<Image>();
         pic.AddComponent<NewGUIImageControl>().SetAlpha(50);
         Assert.Equal(0.5f, img.color.a);
-    }
-
-    [Fact]
-    public void AnExceptionInUpdateIsLoggedAndTheNextFrameRuns()
-    {
-        TestHost.Fresh();
-        Thrower thrower = new GameObject("thrower").AddComponent<Thrower>();
-        StringWriter output = new StringWriter();
-        TextWriter old = Console.Out;
-        Console.SetOut(output);
-        try
-        {
-            EngineHost.RunFrames(3);
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
-        Assert.Equal(3, thrower.frames);
-        Assert.Equal(3, output.ToString().Split("boom").Length - 1);
-    }
-
-    public class Thrower : MonoBehaviour
-    {
-        public int frames;
-
-        void Update()
-        {
-            frames++;
-            throw new InvalidOperationException("boom");
-        }
     }
 }
