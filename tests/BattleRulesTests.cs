@@ -86,7 +86,7 @@ public class BattleRulesTests
         b.Run("wait 2.8");
         Assert.Empty(b.Bsc.enemies);
         b.Run("wait 0.4");
-        Assert.Equal(3, b.Bsc.enemies.Count);
+        Assert.Equal(12, b.Bsc.enemies.Count);
         Assert.Equal("num_2", b.Bsc.pnlReady.transform.GetChild(2).GetChild(1).GetComponent<Image>().sprite.name);
     }
 

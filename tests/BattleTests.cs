@@ -176,7 +176,10 @@ public class BattleTests
 
         b.Run("tap ControlScript Pause", "tap ControlScript openSetting", "tap pnlSetting SetController 1", "tap ControlScript Pause", "wait 1");
         Assert.True(b.Bsc.dpad.activeSelf && !b.Bsc.joystick.activeSelf);
-        b.Run("input mouse 300 100 down", "tap pnlJoystick DPadDown", "wait 1", "tap pnlJoystick DPadUp");
+        b.Run("input mouse 320 220 down", "tap pnlJoystick DPadDown", "wait 0.5");
+        Assert.Equal(90f, b.Robo.transform.eulerAngles.y, 0);
+        b.Run("input mouse 220 120 down", "wait 0.5", "tap pnlJoystick DPadUp");
+        Assert.Equal(180f, b.Robo.transform.eulerAngles.y, 0);
         Vector3 moved = b.Robo.transform.position;
         Assert.True(Vector3.Distance(stop, moved) > 2);
         b.Run("wait 1");
@@ -390,7 +393,7 @@ public class BattleTests
     {
         using Battle b = new Battle();
         b.Run("wait 1");
-        Assert.True(b.Bsc.bgTomats[0].activeSelf);
+        Assert.True(b.Bsc.bgTomats[0].activeSelf && !b.Bsc.bgMikhas[0].activeSelf && !b.Bsc.bgPingyLows[0].activeSelf);
         b.Run("input button Attack down", "wait 0.1");
         Assert.True(b.Bsc.bgTomats[1].activeSelf && !b.Bsc.bgTomats[0].activeSelf);
         b.Run("input button Attack up", "wait 1");

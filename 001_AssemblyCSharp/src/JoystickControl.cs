@@ -160,7 +160,7 @@ public class JoystickControl : MonoBehaviour {
 					RectTransformUtility.ScreenPointToLocalPointInRectangle(dPad.GetComponent<RectTransform>(),joyTouch.position,battleControl.myCamera.GetComponent<Camera>(), out retVal);
 				}
 				else
-					RectTransformUtility.ScreenPointToLocalPointInRectangle(dPad.GetComponent<RectTransform>(),RectTransformUtility.WorldToScreenPoint(battleControl.myCamera.GetComponent<Camera>(),Input.mousePosition),battleControl.myCamera.GetComponent<Camera>(), out retVal);
+					RectTransformUtility.ScreenPointToLocalPointInRectangle(dPad.GetComponent<RectTransform>(),Input.mousePosition,battleControl.myCamera.GetComponent<Camera>(), out retVal);
 				
 				
 				// Half the size is subtracted, which gives the centre only when the RectTransform

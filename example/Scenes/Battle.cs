@@ -366,13 +366,16 @@ namespace Example.Scenes
             return bar;
         }
 
-        // A pilot's portraits: idle, attacking, hit.
+        // A pilot's portraits: idle, attacking, hit; built hidden, ChangePhoto shows the picked pilot's.
         static GameObject[] Faces(GameObject parent, string pilot)
         {
             GameObject[] faces = new GameObject[3];
             string[] states = { "idle", "attack", "damaged" };
             for (int i = 0; i < 3; i++)
+            {
                 faces[i] = Add<Image>(pilot + "_" + states[i], parent).gameObject;
+                faces[i].SetActive(false);
+            }
             return faces;
         }
 

@@ -20,7 +20,7 @@ namespace Example.Scenes
             spawner.ePool = root.AddComponent<EnemyPool>();
             spawner.ePool.enemyPoolItems = new List<EnemyPoolItem>
             {
-                new EnemyPoolItem { prefab = alien, amount = 8 },
+                new EnemyPoolItem { prefab = alien, amount = 14 },
                 new EnemyPoolItem { prefab = simple, amount = 1 },
                 new EnemyPoolItem { prefab = boss, isBoss = true, amount = 1 }
             };
@@ -30,7 +30,7 @@ namespace Example.Scenes
             spawner.spawnStages = new[]
             {
                 Stage(root, "Stage1", Event(8, alien, 2), Event(8, alien, 2)),
-                Stage(root, "Stage2", Event(10, alien, 3), Event(10, alien, 3)),
+                Stage(root, "Stage2", Event(10, alien, 12), Event(10, alien, 3)),
                 Stage(root, "Stage3", Event(20, alien, 2, boss, 1))
             };
             return spawner;

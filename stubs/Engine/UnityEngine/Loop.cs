@@ -296,18 +296,7 @@ namespace UnityEngine
             }
             Time.Advance();
             inFrame = true;
-            List<MonoBehaviour> fresh;
-            while ((fresh = Live().FindAll(mb => !mb.hasStarted)).Count > 0)
-            {
-                foreach (MonoBehaviour mb in fresh)
-                {
-                    if (mb.isLive && !mb.hasStarted)
-                    {
-                        mb.hasStarted = true;
-                        Message(mb, "Start");
-                    }
-                }
-            }
+            StartFresh();
             foreach (MonoBehaviour mb in Live())
             {
                 if (mb.hasStarted && mb.isLive)
@@ -315,7 +304,9 @@ namespace UnityEngine
                     Message(mb, "Update");
                 }
             }
+            StartFresh();
             RunInvokes();
+            StartFresh();
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (!c.done && !c.owner.destroyed && Ready(c))
@@ -324,6 +315,7 @@ namespace UnityEngine
                 }
             }
             coroutines.RemoveAll(c => c.done || c.owner.destroyed);
+            StartFresh();
             foreach (GameObject go in objects.ToArray())
             {
                 if (!go.destroyed && go.activeInHierarchy)
@@ -337,6 +329,7 @@ namespace UnityEngine
                     }
                 }
             }
+            StartFresh();
             foreach (MonoBehaviour mb in Live())
             {
                 if (mb.hasStarted && mb.isLive)
@@ -363,6 +356,23 @@ namespace UnityEngine
             }
             Input.EndFrame();
             inFrame = false;
+        }
+
+        // Start for the scripts enabled since the last step of the frame, before the next step runs.
+        static void StartFresh()
+        {
+            List<MonoBehaviour> fresh;
+            while ((fresh = Live().FindAll(mb => !mb.hasStarted)).Count > 0)
+            {
+                foreach (MonoBehaviour mb in fresh)
+                {
+                    if (mb.isLive && !mb.hasStarted)
+                    {
+                        mb.hasStarted = true;
+                        Message(mb, "Start");
+                    }
+                }
+            }
         }
 
         static void RunInvokes()
