@@ -42,12 +42,14 @@ public class LanTests : IDisposable
         }
     }
 
-    // Logged exceptions, but the one GAPS.md D expects: hosting closes the listening socket while
-    // its receive is pending, and that receive's callback throws on a pool thread.
+    // Logged exceptions, but those the README names as the first commit's own: hosting closes the
+    // listening socket while its receive is pending, and that receive's callback throws on a pool
+    // thread; the LAN robot's switched-off RoboScript gets the clips' events and throws on them.
     string[] Exceptions()
     {
         return log.ToString().Split('\n').Where(l => l.Contains("Error: ") && l.Contains("Exception")
-            && !l.Contains("Object name: 'System.Net.Sockets.UdpClient'") && !l.Contains("SocketException: Operation canceled")).ToArray();
+            && !l.Contains("Object name: 'System.Net.Sockets.UdpClient'") && !l.Contains("SocketException: Operation canceled")
+            && !(l.Contains("NullReferenceException") && l.Contains("(RoboScript."))).ToArray();
     }
 
     static LANServerManager Lobby()
@@ -266,9 +268,12 @@ public class LanTests : IDisposable
         Assert.True(voice.isPlaying);
         Assert.Equal("voice_attack", voice.clip.name);
         Assert.NotNull(GameObject.Find("mikha_attack"));
+        Assert.Equal(stoppedAt, robo.transform.position.x);
         Program.Run("tap LANPlayer(Clone)/lanRobo0(Clone) endAttack");
         EngineHost.RunFor(1.5f);
         Assert.NotNull(GameObject.Find("mikha_idle"));
+        Assert.InRange(robo.transform.position.x - stoppedAt, 0.5f, 3f);
+        Assert.Equal(0f, robo.transform.position.z, 3);
 
         Program.Run("tap LANPlayer(Clone)/lanRobo0(Clone) startCharge");
         EngineHost.RunFor(3);
@@ -277,6 +282,7 @@ public class LanTests : IDisposable
         Assert.Equal(1f, GameObject.Find("tier2").GetComponent<CanvasGroup>().alpha, 2);
         EngineHost.RunFor(1.1f);
         Assert.True(control.asCharge2.isPlaying);
+        float charged = robo.transform.position.x;
         Program.Run("tap LANPlayer(Clone)/lanRobo0(Clone) endCharge");
         EngineHost.RunFor(0.1f);
         Assert.Null(GameObject.Find("pnlChargeBar"));
@@ -289,6 +295,9 @@ public class LanTests : IDisposable
         EngineHost.RunFor(1.1f);
         Assert.InRange(lens.color.r, 0f, 0.05f);
         Assert.Equal(156f / 255f, lens.color.a, 3);
+        Assert.Contains("RoboDash", log.ToString());
+        Assert.InRange(robo.transform.position.x - charged, 10f, 20f);
+        Assert.Equal(0f, robo.transform.position.z, 3);
         Assert.Empty(Exceptions());
     }
 

@@ -40,16 +40,7 @@ namespace Example.Scenes
                 new Quest { tipe = Quest.QuestType.collect, num = 2, reward = 250, desc = "QUEST_COLLECT_2", Icon = Sp("quest_collect") },
                 new Quest { tipe = Quest.QuestType.defeat, num = 1, reward = 500, desc = "QUEST_DEFEAT_BOSS", target = boss, Icon = Sp("quest_defeat") }
             };
-            bsc.moveset = control.AddComponent<Moveset>();
-            GameObject slash = Robots.Effect("fxSlash", 0.3f, true), slashMirror = Robots.Effect("fxSlashMirror", 0.3f, true);
-            bsc.moveset.Moves = new[]
-            {
-                Move("atk1", slash, slashMirror, new RoboHit { DMGLow = 50, DMGMax = 70, Dir = new Vector3(2, 0, 1), Flinch = -1 }),
-                Move("heavy", slash, slashMirror, new RoboHit { DMGLow = 90, DMGMax = 110, Dir = new Vector3(2.5f, 0, 1.2f), Flinch = 1, stun = 0.5f }),
-                Move("charge", slash, slashMirror, new RoboHit { Dir = new Vector3(3, 0, 0), isArea = true, Flinch = 1 }),
-                Move("special", slash, slashMirror, new RoboHit { Dir = new Vector3(4, 0, 0), isArea = true, Flinch = 2, stun = 1 }),
-                Move("boss1", slash, slashMirror, new RoboHit { Dir = new Vector3(1.2f, 0, 0), isArea = true, Flinch = 1, stun = 0.5f })
-            };
+            bsc.moveset = Moves(control);
 
             // Effects, coins, power-ups and projectiles: prefabs the ObjectPool copies.
             bsc.spawnEffects = new[] { Robots.Effect("fxSpawnSmall", 0.5f, true), Robots.Effect("fxSpawnMed", 0.5f, true), Robots.Effect("fxSpawnBig", 0.8f, true) };
@@ -389,6 +380,23 @@ namespace Example.Scenes
             img.gameObject.AddComponent<NewGUIImageControl>();
             img.gameObject.AddComponent<ImagePopupControl>();
             return img.gameObject;
+        }
+
+        // The Moveset on the control object: the moves the robots' clips name (atk1, heavy, charge, special)
+        // and the boss's boss1. The LAN battle's ControlScript holds the same.
+        internal static Moveset Moves(GameObject control)
+        {
+            Moveset moveset = control.AddComponent<Moveset>();
+            GameObject slash = Robots.Effect("fxSlash", 0.3f, true), slashMirror = Robots.Effect("fxSlashMirror", 0.3f, true);
+            moveset.Moves = new[]
+            {
+                Move("atk1", slash, slashMirror, new RoboHit { DMGLow = 50, DMGMax = 70, Dir = new Vector3(2, 0, 1), Flinch = -1 }),
+                Move("heavy", slash, slashMirror, new RoboHit { DMGLow = 90, DMGMax = 110, Dir = new Vector3(2.5f, 0, 1.2f), Flinch = 1, stun = 0.5f }),
+                Move("charge", slash, slashMirror, new RoboHit { Dir = new Vector3(3, 0, 0), isArea = true, Flinch = 1 }),
+                Move("special", slash, slashMirror, new RoboHit { Dir = new Vector3(4, 0, 0), isArea = true, Flinch = 2, stun = 1 }),
+                Move("boss1", slash, slashMirror, new RoboHit { Dir = new Vector3(1.2f, 0, 0), isArea = true, Flinch = 1, stun = 0.5f })
+            };
+            return moveset;
         }
 
         static Move Move(string code, GameObject fx, GameObject fxMirror, RoboHit hit)

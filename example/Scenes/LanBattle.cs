@@ -1,5 +1,5 @@
 // The LAN battle scene "lanBattle" (the lobby's playScene): ControlScript with LANBattleSceneControl
-// (pilot portraits, charge bar, charge sounds, hit-flash lens), the camera and the stick;
+// (pilot portraits, charge bar, charge sounds, hit-flash lens, the battle's Moveset), the camera and the stick;
 // and the LAN robot prefabs (LANRoboScript driving, RoboScript switching itself off) in the RoboList that
 // the lobby's player prefabs carry. Each game player spawns its robot when the lobby host starts.
 using UnityEngine;
@@ -21,6 +21,7 @@ namespace Example.Scenes
             LANBattleSceneControl battle = control.AddComponent<LANBattleSceneControl>();
             battle.asCharge = Sound("asCharge", control, "charge1");
             battle.asCharge2 = Sound("asCharge2", control, "charge2");
+            battle.moveset = BattleScene.Moves(control);
 
             battle.myCamera = Add<Camera>("Main Camera").gameObject;
 
@@ -108,10 +109,11 @@ namespace Example.Scenes
             }
             lan.voices = single.voices = new[] { new AudioClip { name = "voice_attack" }, new AudioClip { name = "voice_charged" } };
 
-            // The clips' animation events reach RoboScript too, whose PrepareAttack and specialAttack
-            // need the single-player battle: the LAN clips voice the held attack and the charge's
-            // releases.
+            // The battle robots' specials and clip events (moves of ControlScript's Moveset), and the LAN
+            // clips' voices for the held attack and the charge's releases. The events reach the switched-off
+            // RoboScript too, whose handlers that need the single-player battle throw (logged, left as written).
             Animator animator = robo.GetComponent<Animator>();
+            lan.specials = Robots.Moves(animator);
             animator.AddEvent("isAttack", 0.05f, "PlayVoice", 0);
             animator.AddEvent("upattack", 0.05f, "PlayVoice", 1);
             animator.AddEvent("attack", 0.05f, "PlayVoice", 1);

@@ -11,6 +11,7 @@ namespace Example.Scenes
     public static class Robots
     {
         static Robot[] all;
+        static GameObject[] fx;
 
         public static Robot[] All()
         {
@@ -19,7 +20,6 @@ namespace Example.Scenes
             string[] names = { "ROBO01", "ROBO02", "ROBO03" };
             string[] pilots = { "Tomat", "Mikha", "Pingy" };
             GameObject[] charges = { Effect("fxChargeNormal", 0.5f, false), Effect("fxChargeSpecial", 0.5f, false), Effect("fxChargeExplode", 0.5f, false) };
-            GameObject[] fx = { Effect("fxRay", 1f, false), Effect("fxRayHit", 0.5f, false), Effect("fxShock", 1f, false), Effect("fxShockHit", 0.5f, false), Effect("fxCone", 1f, false), Effect("fxConeHit", 0.5f, false) };
             all = new Robot[names.Length];
             for (int i = 0; i < names.Length; i++)
             {
@@ -40,43 +40,12 @@ namespace Example.Scenes
                 rs.specialCharge = charges[1];
                 rs.explodeCharge = charges[2];
                 rs.projectiles = new[] { new RoboProjectileType { id = 0, damage = 40 }, new RoboProjectileType { id = 1, damage = 120 } };
-                rs.specials = new[]
-                {
-                    Special(SpecialMove.Type.heavy, SpecialMove.Form.ray, 150, new Vector3(12, 0, 3), fx[0], fx[1]),
-                    Special(SpecialMove.Type.charge, SpecialMove.Form.shock, 200, new Vector3(8, 0, 0), fx[2], fx[3]),
-                    Special(SpecialMove.Type.special, SpecialMove.Form.cone, 400, new Vector3(12, 0, 0), fx[4], fx[5])
-                };
-                rs.specials[1].healPct = 10;
+                rs.specials = Moves(rs.GetComponent<Animator>());
                 rs.voices = new[] { new AudioClip { name = "voice_" + pilots[i] } };
                 rs.stepClip = new AudioClip { name = "step" };
                 rs.DDEffect = Make("DDEffect", model);
                 rs.HasteEffect = Make("HasteEffect", model);
                 rs.invulEffect = Make("invulEffect", model);
-
-                // The clips' events: attack (held, so it plays again and again), heavy (upattack),
-                // charge (attack) and special attack, each naming its move of the battle's Moveset.
-                Animator a = rs.GetComponent<Animator>();
-                a.AddEvent("isAttack", 0f, "PrepareAttack", "atk1");
-                a.AddEvent("isAttack", 0.05f, "Step");
-                a.AddEvent("isAttack", 0.1f, "SmallDash", 0.3f);
-                a.AddEvent("isAttack", 0.2f, "HitEnemy");
-                a.AddEvent("isAttack", 0.2f, "ShowEffect", 0);
-                a.AddEvent("isAttack", 0.3f, "SetShootSource", (int)ShootSource.rHand);
-                a.AddEvent("isAttack", 0.3f, "shoot", 0);
-                a.AddEvent("isAttack", 0.5f, "enableRunning", 1);
-                a.AddEvent("upattack", 0f, "PrepareAttack", "heavy");
-                a.AddEvent("upattack", 0.2f, "HitEnemy");
-                a.AddEvent("upattack", 0.2f, "ShowEffect", 0);
-                a.AddEvent("upattack", 0.3f, "specialAttack");
-                a.AddEvent("attack", 0f, "PrepareAttack", "charge");
-                a.AddEvent("attack", 0.2f, "HitEnemy");
-                a.AddEvent("attack", 0.3f, "specialAttack");
-                a.AddEvent("attack", 0.4f, "shootDescend", 1);
-                a.AddEvent("specialattack", 0f, "PrepareAttack", "special");
-                a.AddEvent("specialattack", 0.1f, "Dash");
-                a.AddEvent("specialattack", 0.2f, "HitEnemy");
-                a.AddEvent("specialattack", 0.4f, "specialAttack");
-                a.AddEvent("specialattack", 0.5f, "PlayVoice", 0);
 
                 all[i] = new Robot
                 {
@@ -96,6 +65,44 @@ namespace Example.Scenes
                 EngineHost.MakePrefab(rs.gameObject);
             }
             return all;
+        }
+
+        // The specials (heavy ray, charge shock, special cone) and the clips' events: attack (held, so it
+        // plays again and again), heavy (upattack), charge (attack) and special attack, each naming its
+        // move of the battle's Moveset. The battle's robots and the LAN game's share them.
+        internal static SpecialMove[] Moves(Animator a)
+        {
+            if (fx == null)
+                fx = new[] { Effect("fxRay", 1f, false), Effect("fxRayHit", 0.5f, false), Effect("fxShock", 1f, false), Effect("fxShockHit", 0.5f, false), Effect("fxCone", 1f, false), Effect("fxConeHit", 0.5f, false) };
+            SpecialMove[] specials =
+            {
+                Special(SpecialMove.Type.heavy, SpecialMove.Form.ray, 150, new Vector3(12, 0, 3), fx[0], fx[1]),
+                Special(SpecialMove.Type.charge, SpecialMove.Form.shock, 200, new Vector3(8, 0, 0), fx[2], fx[3]),
+                Special(SpecialMove.Type.special, SpecialMove.Form.cone, 400, new Vector3(12, 0, 0), fx[4], fx[5])
+            };
+            specials[1].healPct = 10;
+            a.AddEvent("isAttack", 0f, "PrepareAttack", "atk1");
+            a.AddEvent("isAttack", 0.05f, "Step");
+            a.AddEvent("isAttack", 0.1f, "SmallDash", 0.3f);
+            a.AddEvent("isAttack", 0.2f, "HitEnemy");
+            a.AddEvent("isAttack", 0.2f, "ShowEffect", 0);
+            a.AddEvent("isAttack", 0.3f, "SetShootSource", (int)ShootSource.rHand);
+            a.AddEvent("isAttack", 0.3f, "shoot", 0);
+            a.AddEvent("isAttack", 0.5f, "enableRunning", 1);
+            a.AddEvent("upattack", 0f, "PrepareAttack", "heavy");
+            a.AddEvent("upattack", 0.2f, "HitEnemy");
+            a.AddEvent("upattack", 0.2f, "ShowEffect", 0);
+            a.AddEvent("upattack", 0.3f, "specialAttack");
+            a.AddEvent("attack", 0f, "PrepareAttack", "charge");
+            a.AddEvent("attack", 0.2f, "HitEnemy");
+            a.AddEvent("attack", 0.3f, "specialAttack");
+            a.AddEvent("attack", 0.4f, "shootDescend", 1);
+            a.AddEvent("specialattack", 0f, "PrepareAttack", "special");
+            a.AddEvent("specialattack", 0.1f, "Dash");
+            a.AddEvent("specialattack", 0.2f, "HitEnemy");
+            a.AddEvent("specialattack", 0.4f, "specialAttack");
+            a.AddEvent("specialattack", 0.5f, "PlayVoice", 0);
+            return specials;
         }
 
         // A robot's body, inactive: children 0 model, 1 skinned mesh, 2 shadow, then the Bip001 rig with
