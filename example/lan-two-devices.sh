@@ -84,6 +84,7 @@ show listContainer
 wait 6
 tap LANServerManager RefreshList
 show listContainer
+show txtNoServer
 quit
 EOF
 CA=${1:-$OUT/a.txt}

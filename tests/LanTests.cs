@@ -31,24 +31,24 @@ public class LanTests : IDisposable
     }
 
     // The scene's listening socket stays bound when the scene goes; the next test's lobby needs the port.
+    // Its pending receive sees the flag off and ends without a word.
     public void Dispose()
     {
         Console.SetOut(stdout);
         GameObject go = GameObject.Find("LANServerManager");
         if (go != null)
         {
+            go.GetComponent<LANServerManager>().isListening = false;
             ((UdpClient)typeof(LANServerManager).GetField("udpClient", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(go.GetComponent<LANServerManager>())).Close();
             Thread.Sleep(50);
         }
     }
 
-    // Logged exceptions, but those the README names as the first commit's own: hosting closes the
-    // listening socket while its receive is pending, and that receive's callback throws on a pool
-    // thread; the LAN robot's switched-off RoboScript gets the clips' events and throws on them.
+    // Logged exceptions, but those the README names as the first commit's own: the LAN robot's
+    // switched-off RoboScript gets the clips' events and throws on them.
     string[] Exceptions()
     {
         return log.ToString().Split('\n').Where(l => l.Contains("Error: ") && l.Contains("Exception")
-            && !l.Contains("Object name: 'System.Net.Sockets.UdpClient'") && !l.Contains("SocketException: Operation canceled")
             && !(l.Contains("NullReferenceException") && l.Contains("(RoboScript."))).ToArray();
     }
 
@@ -123,7 +123,7 @@ public class LanTests : IDisposable
 
         GameObject.Find("pnlServerList").GetComponent<ServerListControl>().RefreshServerList(new ListMatchResponse());
         Assert.True(GameObject.Find("txtNoServer") != null);
-        EngineHost.RunFor(15);
+        EngineHost.RunFor(10.2f);
         Assert.Empty(manager.serverList);
         Assert.True(GameObject.Find("txtNoServer") != null);
 
@@ -140,7 +140,7 @@ public class LanTests : IDisposable
             IPEndPoint from = null;
             Assert.Equal("Host lobby;;pvp;;1/4", Encoding.Unicode.GetString(listener.Receive(ref from)));
             Assert.Equal("Host lobby;;pvp;;1/4", Encoding.Unicode.GetString(listener.Receive(ref from)));
-            Assert.Equal("server name", Encoding.ASCII.GetString(listener.Receive(ref from)));
+            Assert.Equal("server name", Encoding.Unicode.GetString(listener.Receive(ref from)));
         }
         Assert.Empty(Exceptions());
     }

@@ -35,8 +35,10 @@ public class LANBrodcast : MonoBehaviour
         IPAddress multicastAddress = IPAddress.Parse("239.0.0.222");
         udpClient.JoinMulticastGroup(multicastAddress);
         IPEndPoint endPoint = new IPEndPoint(multicastAddress, 2222);
-        byte[] send_buffer = Encoding.ASCII.GetBytes("server name");
+        // UTF-16, as the listeners of the group decode it.
+        byte[] send_buffer = Encoding.Unicode.GetBytes("server name");
         udpClient.Send(send_buffer, send_buffer.Length, endPoint);
+        udpClient.Close();
 
         status = "sent!";
     }

@@ -163,9 +163,9 @@ public class LANRoboScript :  NetworkBehaviour{
         HP += addStat.hp * 400;
         defSpd += addStat.spd * 0.3f;
         shield += addStat.sld;
-        baseDamage += addStat.atk * 20 / 100 * baseDamage;
-        chargeDamage += addStat.atk * 20 / 100 * chargeDamage;
-        specialDamage += addStat.atk * 20 / 100 * specialDamage;
+        baseDamage += (int)(addStat.atk * 20 / 100f * baseDamage);
+        chargeDamage += (int)(addStat.atk * 20 / 100f * chargeDamage);
+        specialDamage += (int)(addStat.atk * 20 / 100f * specialDamage);
 
         // The remaining values are reset to the new maximums, so calling this mid-fight also fully
         // heals.
@@ -182,6 +182,10 @@ public class LANRoboScript :  NetworkBehaviour{
 	// Update is called once per frame
 	void Update () {
         animator.SetBool("isDead", isDead);
+        // The power-up timers run down, so SetPU compares a pickup with the time left.
+        if (isDD) ddTime -= Time.deltaTime;
+        if (isHaste) hasteTime -= Time.deltaTime;
+        if (isInvul) invulTime -= Time.deltaTime;
 		
         // Only the local robot drives the portrait and charge bar; enemies only drive their
         // markers.
@@ -594,7 +598,7 @@ public class LANRoboScript :  NetworkBehaviour{
 		if (isDead) {
 			Stop ();
 		}
-		if (!isCharging)
+		else if (!isCharging)
 			animator.SetFloat("speed", 1f);
 	}
 
@@ -635,7 +639,7 @@ public class LANRoboScript :  NetworkBehaviour{
         if (!isBot)
         {
             Vector3 movement = transform.forward;
-            if (IsRunning())
+            if (IsRunning() && isRunEnabled)
             {
                 // A defSpd of 3.5 gives 13 units/s. Haste doubles this and holding attack halves
                 // it.
@@ -818,8 +822,8 @@ public class LANRoboScript :  NetworkBehaviour{
     {
         if (tipe == PowerUpType.doubleDamage)
         {
-            // A power-up already running is only extended when the new duration is longer. A
-            // shorter one never cuts it down.
+            // A power-up already running is only extended when the new duration is longer than
+            // the time left. A shorter one never cuts it down.
             if (!isDD)
             {
                 isDD = true;

@@ -99,6 +99,7 @@ public class LANServerManager : NetworkLobbyManager
             IPEndPoint endPoint = new IPEndPoint(multicastAddress, 2222);
             byte[] send_buffer = Encoding.Unicode.GetBytes(PlayerData.GetCurrent().nama + " lobby;;pvp;;"+ numPlayers+"/"+maxPlayers);
             udpClient.Send(send_buffer, send_buffer.Length, endPoint);
+            udpClient.Close();
 
             status = "sent!";
         }
@@ -145,6 +146,8 @@ public class LANServerManager : NetworkLobbyManager
 
         if(isListening)
         {
+            // The pending receive's callback sees the flag and leaves the closed socket alone.
+            isListening = false;
             udpClient.Close();
         }
 
@@ -170,6 +173,10 @@ public class LANServerManager : NetworkLobbyManager
     }
     void EndAsyncReceive(System.IAsyncResult objResult)
     {
+        if (!isListening)
+        {
+            return;
+        }
         IPEndPoint localEp = new IPEndPoint(IPAddress.Any, 2222);
         byte[] receive_buffer = udpClient.EndReceive(objResult, ref localEp);
 
@@ -193,21 +200,25 @@ public class LANServerManager : NetworkLobbyManager
 
 
         bool found = true;
-        foreach(Server s in serverList)
+        // The main thread's RefreshList changes the same list.
+        lock (serverList)
         {
-            if(s.ip == newServer.ip)
+            foreach(Server s in serverList)
             {
-                found = false;
-                s.nama = newServer.nama;
-                s.mode = newServer.mode;
-                s.status = newServer.status;
-                s.lastReceivedInfo = newServer.lastReceivedInfo; 
+                if(s.ip == newServer.ip)
+                {
+                    found = false;
+                    s.nama = newServer.nama;
+                    s.mode = newServer.mode;
+                    s.status = newServer.status;
+                    s.lastReceivedInfo = newServer.lastReceivedInfo; 
+                }
             }
-        }
         
-        if (found)
-        {
-            serverList.Add(newServer);
+            if (found)
+            {
+                serverList.Add(newServer);
+            }
         }
 
 
@@ -224,6 +235,18 @@ public class LANServerManager : NetworkLobbyManager
 
     public void RefreshList()
     {
+        // Servers silent for 5 s go first, so a list that empties shows the no-server label.
+        lock (serverList)
+        {
+            for (int i = serverList.Count - 1; i >= 0; i--)
+            {
+                if (Time.time - serverList[i].lastReceivedInfo > 5.0f)
+                {
+                    serverList.RemoveAt(i);
+                }
+            }
+        }
+
         if (serverList.Count == 0)
         {
             txtNoServer.SetActive(true);
@@ -237,14 +260,6 @@ public class LANServerManager : NetworkLobbyManager
             Destroy(listContainer.transform.GetChild(i).gameObject);
         }
 
-
-        for (int i = serverList.Count - 1; i >= 0; i--)
-        {
-            if (Time.time - serverList[i].lastReceivedInfo > 5.0f)
-            {
-                serverList.RemoveAt(i);
-            }
-        }
 
         txtNoServer.SetActive(false);
         listContainer.SetActive(true);

@@ -73,7 +73,9 @@ public class LobbyPlayerControl : NetworkLobbyPlayer
             OnMyTitle(title);
             OnMyHost(isHost);
 
-            CmdUpdateRoboCode(roboCode);
+            // Only the local player has the authority to send a command.
+            if (isLocalPlayer)
+                CmdUpdateRoboCode(roboCode);
             OnMyRoboCode(roboCode);
 
             ClientScene.RegisterPrefab(roboList.robos[int.Parse(roboCode.Split(';')[0])].roboScript.gameObject);
@@ -114,6 +116,8 @@ public class LobbyPlayerControl : NetworkLobbyPlayer
         RoboStat st = PlayerData.GetCurrent().GetRoboStat(PlayerData.GetCurrent().pickedRobo);
 
         roboStat = string.Empty + st.hp + ";" + st.atk + ";" + st.sld + ";" + st.spd;
+        // Sync vars reach the other players only when the server sets them.
+        CmdUpdatePlayer(pilotname, title, roboStat);
 
 
         
@@ -128,7 +132,6 @@ public class LobbyPlayerControl : NetworkLobbyPlayer
     //client
     void SetupClientPlayer()
     {
-        pilotname = PlayerData.GetCurrent().nama;
 
 
         GetComponent<RectTransform>().anchorMin = new Vector2(0.15f + 0.23333333f * (LANPlayerList._instance.playerListContentTransform.childCount - 1), 1);
@@ -224,5 +227,13 @@ public class LobbyPlayerControl : NetworkLobbyPlayer
     {
         roboCode = data;
         OnMyRoboCode(roboCode);
+    }
+
+    [Command]
+    void CmdUpdatePlayer(string newName, string newTitle, string newRoboStat)
+    {
+        pilotname = newName;
+        title = newTitle;
+        roboStat = newRoboStat;
     }
 }
