@@ -205,7 +205,11 @@ public class MenuTests
         Play("tap Menu HideCurtain", "wait 0.4");
         Assert.Equal(0f, curtain.color.a, 2);
 
-        Play("tap Menu PreLoadScene special", "wait 0.1");
+        // A forced preload while the same scene's load is under way loads it again.
+        MasterSceneControl menu = Scenes.Find("Menu").GetComponent<MasterSceneControl>();
+        menu.PreLoadScene("special");
+        menu.PreLoadSceneForce("special");
+        Play("wait 0.1");
         GameObject special = Scenes.Find("special");
         Assert.False(special.transform.GetChild(0).gameObject.activeSelf);
         string log = Play("tap Menu OpenPreLoadedScene special");

@@ -60,6 +60,18 @@ public class RoboStatusTests
     }
 
     [Fact]
+    public void EachStackedBuffKeepsItsFlags()
+    {
+        RoboStatus s = Robo();
+        s.addBuff(MakeBuff("strike", new BuffEffect { trueStrike = true, counterPct = 30 }));
+        s.addBuff(MakeBuff("dodge", new BuffEffect { dodgePct = 20, doubleAction = true }));
+        s.CheckEffect(false);
+        Assert.True(s.isTrueStrike && s.isDoubleAction);
+        Assert.Equal(30f, s.counterPct);
+        Assert.Equal(20f, s.dodgePct);
+    }
+
+    [Fact]
     public void RemoveAllBuffExceptKeepsOnlyThatOne()
     {
         RoboStatus s = Robo();

@@ -76,13 +76,16 @@ public class MasterSceneControl : MonoBehaviour {
 		preloadedLevels.Add (name, op);
 	}
 
+	/// <summary>
+	/// Loads the scene even when its load was already started; the newest load is kept.
+	/// </summary>
 	public void PreLoadSceneForce(string name){
 		if(GameObject.Find(name) != null)
 			return;
 
 		var op = Application.LoadLevelAdditiveAsync (name);
 
-		preloadedLevels.Add (name, op);
+		preloadedLevels[name] = op;
 	}
 
 	public void OpenPreLoadedScene(string name){

@@ -75,9 +75,8 @@ public class RoboStatus : MonoBehaviour {
 		isDisableDef = false;
 		isConfused = false;
 
-		// Walks backwards so removals do not shift the buffs still to visit. Most flags are
-		// overwritten by every buff, so the lowest-index buff decides them; bloodSeekerDex and
-		// prideSpd keep the last positive value found.
+		// Walks backwards so removals do not shift the buffs still to visit. A flag set by any
+		// buff stays set; the values keep the last positive one found.
 		for (int i = initCount-1; i >= 0; i--) {
 			Buff b = buffs[i] as Buff;
 			Debug.Log("effect count = "+b.effect.Length + " curr = " + b.GetCurr());
@@ -99,60 +98,47 @@ public class RoboStatus : MonoBehaviour {
 					if(b.GetCurr()==b.effect.Length-1 && b.effect[0].isWearOff)
 					{
 						buffs.Remove(b);
+						continue;
 					}else{
 						retDamage = b.effect[b.GetCurr()].retDmg;
 					}
-				}else{
-					retDamage = 0;
 				}
 				if(b.effect[b.GetCurr()].counterPct > 0)
 				{
 					counterPct = b.effect[b.GetCurr()].counterPct;
-				}else{
-					counterPct = 0;
 				}
 				if(b.effect[b.GetCurr()].dodgePct > 0)
 				{
 					dodgePct = b.effect[b.GetCurr()].dodgePct;
-				}else{
-					dodgePct = 0;
 				}
-				isTrueStrike = false;
 				if(b.effect[b.GetCurr()].trueStrike)
 				{
 					isTrueStrike = b.effect[b.GetCurr()].trueStrike;
 				}
-				isRepel = false;
 				if(b.effect[b.GetCurr()].isRepel)
 				{
 					isRepel = b.effect[b.GetCurr()].isRepel;
 				}
-				isDoubleAction = false;
 				if(b.effect[b.GetCurr()].doubleAction)
 				{
 					isDoubleAction = b.effect[b.GetCurr()].doubleAction;
 				}
-				isDoubleChip = false;
 				if(b.effect[b.GetCurr()].doubleChip)
 				{
 					isDoubleChip = b.effect[b.GetCurr()].doubleChip;
 				}
-				lifeStealPct = 0;
 				if(b.effect[b.GetCurr()].lifeStealPct > 0)
 				{
 					lifeStealPct = b.effect[b.GetCurr()].lifeStealPct;
 				}
-				isDisableAtk = false;
 				if(b.effect[b.GetCurr()].disableAtk)
 				{
 					isDisableAtk = b.effect[b.GetCurr()].disableAtk;
 				}
-				isDisableChip = false;
 				if(b.effect[b.GetCurr()].disableChip)
 				{
 					isDisableChip = b.effect[b.GetCurr()].disableChip;
 				}
-				isDisableDef = false;
 				if(b.effect[b.GetCurr()].disableDef)
 				{
 					isDisableDef = b.effect[b.GetCurr()].disableDef;
@@ -165,7 +151,6 @@ public class RoboStatus : MonoBehaviour {
 				{
 					prideSpd = b.effect[b.GetCurr()].prideSpdGain;
 				}
-				isRevive = false;
 				if(b.effect[b.GetCurr()].revive)
 				{
 					isRevive = b.effect[b.GetCurr()].revive;

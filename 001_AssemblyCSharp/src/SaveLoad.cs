@@ -41,7 +41,7 @@ public static class SaveLoad{
 			if(File.Exists(Application.persistentDataPath+"/savedGames.gd")){
 			
 				BinaryFormatter bf=new BinaryFormatter();
-				FileStream file=File.Open(Application.persistentDataPath+"/savedGames.gd",FileMode.Open);
+				using FileStream file=File.Open(Application.persistentDataPath+"/savedGames.gd",FileMode.Open);
 				savedGame=(PlayerData) bf.Deserialize(file);
 				PlayerData.current=savedGame;
 				file.Close();
@@ -77,7 +77,7 @@ public static class SaveLoad{
 		if(File.Exists(Application.persistentDataPath+"/settings.gd")){
 			
 			BinaryFormatter bf=new BinaryFormatter();
-			FileStream file=File.Open(Application.persistentDataPath+"/settings.gd",FileMode.Open);
+			using FileStream file=File.Open(Application.persistentDataPath+"/settings.gd",FileMode.Open);
 			savedSetting=(Setting) bf.Deserialize(file);
 			BattleSetting.current=savedSetting;
 			file.Close();
@@ -97,7 +97,7 @@ public static class SaveLoad{
 		}catch(System.Exception ex){
 			LocalizationText.SetLanguage("EN");
 			Debug.LogError(ex.Message);
-			PlayerData.current=null;
+			BattleSetting.current=null;
 		}
 	}
 	
