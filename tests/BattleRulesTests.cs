@@ -1,6 +1,7 @@
 // The rules the battle's jobs rest on, in the battle scene: coins, chain, stages, quests, charge
 // tiers, power-up timers, hits on the robot, enemy deaths and the recap's gold.
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -72,7 +73,8 @@ public class BattleRulesTests
         Event(first, 0, 1);
 
         // The first event's two aliens spawn; once both are gone the stage is over, even though its
-        // second event never came, and the next stage starts three seconds after the last one went.
+        // second event never came, and the next stage starts 13 seconds after the last one went:
+        // five more than that event's timeout of 8.
         b.Run("wait 7.2");
         Assert.Equal(2, b.Bsc.enemies.Count);
         Assert.False(first.isStageOver());
@@ -83,11 +85,33 @@ public class BattleRulesTests
         b.Run("wait 0.4");
         Assert.True(first.isStageOver());
         Assert.Equal(1, first.currSeq);
-        b.Run("wait 2.8");
+        b.Run("wait 12.6");
         Assert.Empty(b.Bsc.enemies);
         b.Run("wait 0.4");
         Assert.Equal(12, b.Bsc.enemies.Count);
         Assert.Equal("num_2", b.Bsc.pnlReady.transform.GetChild(2).GetChild(1).GetComponent<Image>().sprite.name);
+    }
+
+    [Fact]
+    public void ABossSpawnedAgainInALaterCycleIsScaledFromItsPrefab()
+    {
+        using Battle b = new Battle();
+        EnemySpawner spawner = b.Bsc.spawner;
+        FieldInfo activeStage = typeof(EnemySpawner).GetField("activeStage", BindingFlags.Instance | BindingFlags.NonPublic);
+        for (int spawn = 0; spawn < 2; spawn++)
+        {
+            // The third stage of the second cycle: half as strong again.
+            activeStage.SetValue(spawner, 5);
+            spawner.spawnStages[2].currSeq = 0;
+            Assert.True(b.WaitFor(() => b.Bsc.enemies.Exists(e => e.name == "robots_Gorgon"), 30));
+            RoboScript boss = b.Bsc.enemies.Find(e => e.name == "robots_Gorgon").GetComponent<RoboScript>();
+            Assert.Equal(2250f, (float)boss.HP);
+            Assert.Equal(225, (int)boss.baseDamage);
+            foreach (GameObject e in b.Bsc.enemies)
+                spawner.ePool.PoolObject(e);
+            b.Bsc.enemies.Clear();
+        }
+        b.NoError();
     }
 
     static SpawnEvent Event(SpawnStage stage, int seq, int recurrence)
@@ -140,12 +164,45 @@ public class BattleRulesTests
             b.Run("wait 5");
         }
 
-        // A hard hit while charging breaks the charge: the release does nothing.
-        b.Run("input button Charge down", "wait 1.5");
+        // A hard hit while charging breaks the charge: its effects go and the release does nothing.
+        b.Run("input button Charge down", "wait 2.5");
+        Assert.True(Battle.InUse("fxChargeNormal"));
         b.Robo.Flinched(b.Robo.transform.position + Vector3.forward, 1, Vector2.zero, 10);
         b.Run("input button Charge up", "wait 0.5");
-        Assert.False(Battle.InUse("fxRay") || b.Bsc.pnlChargeBar.activeSelf);
+        Assert.False(Battle.InUse("fxShock") || Battle.InUse("fxChargeNormal") || b.Bsc.pnlChargeBar.activeSelf);
         b.NoError();
+    }
+
+    [Fact]
+    public void TheSpecialsConeHitsWhatIsAheadOfTheRobotOnly()
+    {
+        using Battle b = new Battle();
+        b.Run("wait 1");
+        EnemyPool pool = b.Bsc.spawner.ePool;
+        RoboScript r = b.Robo;
+        r.transform.eulerAngles = new Vector3(0, 90, 0);
+        EnemyHealth ahead = Spawned(pool, "Alien", r.transform.position + new Vector3(8, 0, 0)).GetComponent<EnemyHealth>();
+        EnemyHealth behind = Spawned(pool, "Alien", r.transform.position + new Vector3(-8, 0, 0)).GetComponent<EnemyHealth>();
+        EnemyHealth side = Spawned(pool, "Alien", r.transform.position + new Vector3(0, 0, 8)).GetComponent<EnemyHealth>();
+        RoboScript boss = Spawned(pool, "robots_Gorgon", r.transform.position + new Vector3(6, 0, 3)).GetComponent<RoboScript>();
+        b.Run("wait 0.05");
+
+        // The special released before its clip's first hit.
+        r.doSpecialAttack();
+        r.specialAttack();
+        b.Run("wait 0.05");
+        Assert.True(ahead.isDead && boss.HPrem < boss.HP);
+        Assert.Equal(ahead.healthMax, behind.currentHealth);
+        Assert.Equal(side.healthMax, side.currentHealth);
+        b.NoError();
+    }
+
+    static GameObject Spawned(EnemyPool pool, string name, Vector3 at)
+    {
+        GameObject e = pool.GetObjectForType(name, true);
+        e.transform.position = at;
+        e.SendMessage("Reset");
+        return e;
     }
 
     [Fact]
@@ -214,7 +271,11 @@ public class BattleRulesTests
         b.Run("wait 1.1");
         Assert.False(r.isStun);
 
+        // With every hit effect in use, the hit still lands.
         b.Run("wait 2");
+        while (b.Bsc.getPooledEffect("fxHit") != null)
+        {
+        }
         r.shieldRem = 0;
         r.Flinched(Vector3.zero, -1, Vector2.zero, 900);
         Assert.True(r.isDead);
@@ -273,6 +334,7 @@ public class BattleRulesTests
     public void TheRecapPaysBountyCompletedQuestsAndAFifteenthOfTheScore()
     {
         using Battle b = new Battle();
+        PlayerData.current.highScore = 5000;
         b.Quests.qs = new[] { 1, 2, 0 };
         b.Quests.quests[1].progress = 20;
         b.Quests.quests[0].progress = 3;
@@ -290,7 +352,7 @@ public class BattleRulesTests
         Assert.True(!open.GetChild(0).gameObject.activeSelf && open.GetChild(2).gameObject.activeSelf);
         Assert.Equal("Collect 2 power-ups", open.GetChild(2).GetComponent<Text>().text);
         Assert.Equal("Total Gold", b.Bsc.lblGoldTotal.text);
-        Assert.True(b.Bsc.imgBest.activeSelf == false);
+        Assert.False(b.Bsc.imgBest.activeSelf);
         b.NoError();
     }
 }

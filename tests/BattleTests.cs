@@ -82,6 +82,7 @@ public class BattleTests
     {
         using Battle b = new Battle(level: 1, tutorial: true);
         Assert.Equal(1600f, (float)b.Robo.HP);
+        Assert.Equal(72, (int)b.Robo.baseDamage);
         Assert.Equal(4, (int)b.Robo.shieldRem);
         Assert.Equal("ROBO01_skin0", b.Robo.transform.GetChild(1).GetComponent<SkinnedMeshRenderer>().material.name);
         Assert.Equal(5, b.Bsc.roboUI.pnlHeart.transform.GetChild(0).GetChild(0).childCount);
@@ -123,7 +124,7 @@ public class BattleTests
         Transform stage = b.Bsc.pnlReady.transform.GetChild(2);
         HashSet<string> banners = new HashSet<string>();
         float darkest = 1;
-        for (int i = 0; i < 60 && Time.timeScale > 0; i++)
+        for (int i = 0; i < 120 && Time.timeScale > 0; i++)
         {
             b.Run("wait 1");
             if (stage.childCount > 1)
@@ -143,8 +144,7 @@ public class BattleTests
         Assert.False(b.Bsc.pnlReady.transform.GetChild(5).gameObject.activeSelf);
         Assert.Equal("num_4", stage.GetChild(1).GetComponent<Image>().sprite.name);
         Assert.Equal(1, PlayerData.current.myAchievement[2].adps[0].currProgress);
-        b.Run("wait 10");
-        Assert.NotEmpty(b.Bsc.enemies);
+        Assert.True(b.WaitFor(() => b.Bsc.enemies.Count > 0, 20));
         b.NoError();
     }
 
@@ -172,6 +172,25 @@ public class BattleTests
         Assert.Equal(0f, b.Robo.transform.eulerAngles.y, 1);
         b.Run("input touch 0 200 260 ended", "tap pnlJoystick HideJoystick", "wait 0.5");
         Assert.False(b.Bsc.joystick.transform.GetChild(0).gameObject.activeSelf);
+
+        // A second finger takes the stick while the first holds a button: the stick follows it and
+        // lets go when it lifts.
+        b.Run("input touch 0 1000 200 began", "wait 0.1", "input touch 1 200 200 began", "tap pnlJoystick ShowJoystick", "input touch 1 260 200 moved", "tap pnlJoystick DragJoystick", "wait 0.5");
+        Assert.Equal(90f, b.Robo.transform.eulerAngles.y, 1);
+        b.Run("input touch 1 260 200 ended", "tap pnlJoystick HideJoystick");
+        Assert.False(b.Bsc.joystick.transform.GetChild(0).gameObject.activeSelf);
+
+        // Touches read by Update: the steering finger lifting while the other stays releases the
+        // stick, and the next finger steers.
+        Scenes.Find("pnlJoystick").GetComponent<JoystickControl>().isMouse = false;
+        b.Run("input touch 2 200 200 began", "wait 0.1", "input touch 2 200 260 moved", "wait 0.5");
+        Assert.Equal(0f, b.Robo.transform.eulerAngles.y, 1);
+        b.Run("input touch 2 200 260 ended", "wait 0.1");
+        Assert.False(b.Bsc.joystick.transform.GetChild(0).gameObject.activeSelf || b.Robo.IsRunning());
+        b.Run("input touch 3 200 200 began", "wait 0.1", "input touch 3 260 200 moved", "wait 0.5");
+        Assert.Equal(90f, b.Robo.transform.eulerAngles.y, 1);
+        b.Run("input touch 3 260 200 ended", "input touch 0 1000 200 ended", "wait 0.5");
+        Scenes.Find("pnlJoystick").GetComponent<JoystickControl>().isMouse = true;
         stop = b.Robo.transform.position;
 
         b.Run("tap ControlScript Pause", "tap ControlScript openSetting", "tap pnlSetting SetController 1", "tap ControlScript Pause", "wait 1");
@@ -424,6 +443,8 @@ public class BattleTests
         Assert.Equal(0f, Time.timeScale);
         b.Run("tap ControlScript Pause", "wait 0.6", "tap ControlScript OnApplicationPause true");
         Assert.Equal(0f, Time.timeScale);
+        b.Run("tap ControlScript OnApplicationPause true");
+        Assert.True(Time.timeScale == 0 && b.Bsc.pnlPause.activeSelf);
         b.NoError();
     }
 
@@ -442,7 +463,7 @@ public class BattleTests
         Assert.Equal("10", b.Bsc.txtCoinBounty.text);
         Assert.Equal("6", b.Bsc.txtCoinScore.text);
         Assert.Equal("16", b.Bsc.txtTotalCoin.text);
-        Assert.False(b.Bsc.imgBest.activeSelf);
+        Assert.True(b.Bsc.imgBest.activeSelf);
         Assert.Null(b.Robo.GetPilot());
         Assert.Equal("Tomat", b.Bsc.pilotPlace.transform.GetChild(0).name);
 

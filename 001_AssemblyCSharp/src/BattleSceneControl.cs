@@ -467,7 +467,8 @@ public class BattleSceneControl: MasterSceneControl
 			bgTutorial.SetActive (false);
 			pnlTips.SetActive (false);
 			pnlTutorial.SetActive (false);
-            Pause();
+            if (!isPause)
+                Pause();
         }
     }
 
@@ -887,11 +888,11 @@ public class BattleSceneControl: MasterSceneControl
 
         if(PlayerData.GetCurrent().highScore < (float)point)
         {
-            imgBest.SetActive(false);
+            imgBest.SetActive(true);
         }
         else
         {
-            imgBest.SetActive(true);
+            imgBest.SetActive(false);
         }
 
         pnlGameOver.SetActive(true);
@@ -950,9 +951,8 @@ public class BattleSceneControl: MasterSceneControl
 
         achievementMgr.EditHighestScore(Mathf.CeilToInt((float)point));
         achievementMgr.AddProgress(Achievement.AchievType.play, null, -1);
-        SaveLoad.Save();
-
         SaveScore();
+        SaveLoad.Save();
     }
 	
 	public void ShareFB()
@@ -1233,9 +1233,9 @@ public class BattleSceneControl: MasterSceneControl
         GameObject go = pnlReady.transform.GetChild(2).gameObject;
         go.GetComponent<RectTransform>().localScale = Vector3.up;
         Vector2 v = go.GetComponent<RectTransform>().sizeDelta;
-        // The banner width grows by 125 per digit group; for example stage 9 becomes 10 after the
+        // The banner width grows by 125 per digit; for example stage 9 becomes 10 after the
         // increment, so it is 775 + 125 * 2 = 1025.
-        v.x = 775 + 125 * (id/10+1);
+        v.x = 775 + 125 * id.ToString().Length;
         go.GetComponent<RectTransform>().sizeDelta = v;
 
         // Child 0 is the template digit and is kept; the digits from the last banner are removed.

@@ -180,12 +180,12 @@ public class EnemyHealth : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Damage is applied after delay via Invoke; a second hit before it fires overwrites amount,
-	/// point and isRobo, so only the last one lands.
+	/// Damage is applied after delay via Invoke; a second hit before it fires adds its amount, which
+	/// the first TakeDamage2 applies with the rest, while hitPoint and isRobo are the last hit's.
 	/// </summary>
 	public void TakeDamage (float amount, Vector3 hitPoint, float delay =0, bool isRobo = true)
 	{
-		dmgAmount = amount;
+		dmgAmount += amount;
 		hitSource = hitPoint;
 		this.isRobo = isRobo;
 		Invoke ("TakeDamage2", delay);
@@ -193,6 +193,8 @@ public class EnemyHealth : MonoBehaviour
 
 	public void TakeDamage2 ()
 	{
+		float amount = dmgAmount;
+		dmgAmount = 0;
 		// Delayed hits that arrive after death are dropped.
 		if(isDead)
 			return;
@@ -202,7 +204,7 @@ public class EnemyHealth : MonoBehaviour
 			enemyAudio.Play ();
 		}
 		
-		currentHealth -= dmgAmount;
+		currentHealth -= amount;
 
 		BattleSceneControl sceneCtr = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>();
 
@@ -299,8 +301,8 @@ public class EnemyHealth : MonoBehaviour
 		if (isBoss) 
 		{
 			
-			// Boss drops nine small coins scattered within 3 units; only the last request uses the
-			// default form of getPooledEffect.
+			// Boss drops nine small coins scattered within 3 units, each taken even when the pool
+			// is empty.
 			for (int i = 0; i < 5; i++) 
 			{
 				GameObject coinFx = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>().getPooledEffect(GameObject.Find("ControlScript").GetComponent<BattleSceneControl> ().smallCoin.name, false);
@@ -317,7 +319,7 @@ public class EnemyHealth : MonoBehaviour
 
 			for (int i = 0; i < 1; i++) 
 			{
-				GameObject coinFx = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>().getPooledEffect(GameObject.Find("ControlScript").GetComponent<BattleSceneControl> ().smallCoin.name);
+				GameObject coinFx = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>().getPooledEffect(GameObject.Find("ControlScript").GetComponent<BattleSceneControl> ().smallCoin.name, false);
 				Vector3 pos = new Vector3 (transform.position.x + Random.Range (-3f, 3f), transform.position.y + 0.5f, transform.position.z + Random.Range (-3f, 3f));
 				coinFx.transform.position = pos;
 			}
@@ -328,7 +330,8 @@ public class EnemyHealth : MonoBehaviour
 			GameObject coinFx = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>().getPooledEffect(powerUp.name);
 			Vector3 pos = transform.GetChild(0).position;
 			pos.y =  2.0f;
-			coinFx.transform.position = pos;
+			if (coinFx != null)
+				coinFx.transform.position = pos;
 		}
 		else if (Random.Range(0,100) > 0.3f) 
 		{
@@ -407,6 +410,8 @@ public class EnemyHealth : MonoBehaviour
 		// A random start point in the walk loop keeps respawned enemies out of step.
 		GetComponent<Animator>().Play("Walk", -1, Random.Range(0.0f, 1.0f));
 
+		// With no materials the enemy keeps its material, as in Start.
+		if (materials.Length > 0)
 		if (renderer != null) 
 		{
 			if (isCustomMat && custMatIdx.Length > 0)
@@ -444,6 +449,7 @@ public class EnemyHealth : MonoBehaviour
 		// Clears pending TakeDamage2, StartSinking and BackToPool calls from the previous life.
 		CancelInvoke ();
 		powerUp = null;
+		fx = null;
 	}
 
 	/// <summary>

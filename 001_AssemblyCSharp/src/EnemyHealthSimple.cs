@@ -118,9 +118,13 @@ public class EnemyHealthSimple : MonoBehaviour
 	}
 	
 	
+	/// <summary>
+	/// A second hit before the delayed TakeDamage2 adds its amount, which the first TakeDamage2
+	/// applies with the rest.
+	/// </summary>
 	public void TakeDamage (float amount, Vector3 hitPoint, float delay =0, bool isRobo = true)
 	{
-		dmgAmount = amount;
+		dmgAmount += amount;
 		hitSource = hitPoint;
 		this.isRobo = isRobo;
 		Invoke ("TakeDamage2", delay);
@@ -128,6 +132,8 @@ public class EnemyHealthSimple : MonoBehaviour
 	
 	public void TakeDamage2 ()
 	{
+		float amount = dmgAmount;
+		dmgAmount = 0;
 		if(isDead)
 			return;
 		
@@ -137,15 +143,17 @@ public class EnemyHealthSimple : MonoBehaviour
 			enemyAudio.Play ();
 		}
 		
-		currentHealth -= dmgAmount;
+		currentHealth -= amount;
 
 		BattleSceneControl sceneCtr = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>();
 
 		//berdarah
 		GameObject fx = sceneCtr.getPooledEffect(sceneCtr.hitEffects[0].name);
-		// fx is used without a null check, so an empty hit-effect pool throws here.
-		fx.transform.position = transform.position + new Vector3(0,3.0f,-2.0f);
-		fx.GetComponent<ParticleObject>().StartParticle();
+		if (fx != null)
+		{
+			fx.transform.position = transform.position + new Vector3(0,3.0f,-2.0f);
+			fx.GetComponent<ParticleObject>().StartParticle();
+		}
 
 
 		//tembus peluru
@@ -161,10 +169,11 @@ public class EnemyHealthSimple : MonoBehaviour
 			}
 		}
 
-		// Recoil below still runs after death, which Death repeats with a longer 0.3 s window.
+		// A killing hit takes Death's longer 0.3 s recoil instead of the one below.
 		if(currentHealth <= 0f)
 		{
 			Death ();
+			return;
 		}
 
 		isMundur = true;
@@ -216,7 +225,8 @@ public class EnemyHealthSimple : MonoBehaviour
 			GameObject coinFx = GameObject.Find("ControlScript").GetComponent<BattleSceneControl>().getPooledEffect(powerUp.name);
 			Vector3 pos = transform.position;
 			pos.y =  0.5f;
-			coinFx.transform.position = pos;
+			if (coinFx != null)
+				coinFx.transform.position = pos;
 		}
 		else if (Random.Range(0,100) > 0) 
 		{
@@ -303,6 +313,7 @@ public class EnemyHealthSimple : MonoBehaviour
 		GetComponent<UnityEngine.NavMeshAgent>().enabled = true;		
 		CancelInvoke ();
 		powerUp = null;
+		fx = null;
 	}
 
 	public void EquipPowerUp(GameObject pu, GameObject effect)

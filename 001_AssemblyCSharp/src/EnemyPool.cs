@@ -84,7 +84,10 @@ public class EnemyPool : MonoBehaviour
                 }
                 else if (!onlyPooled)
                 {
-                    return (GameObject)Instantiate(enemyPoolItems[i].prefab);
+                    GameObject obj = (GameObject)Instantiate(enemyPoolItems[i].prefab);
+                    // The prefab name, as in PopulateThePool, lets PoolObject take it back.
+                    obj.name = enemyPoolItems[i].prefab.name;
+                    return obj;
                 }
 
                 break;

@@ -153,11 +153,11 @@ public class EnemySpawner : MonoBehaviour {
 							}
 							if (justSpawneds.GetComponent<RoboScript>() != null) {
 								RoboScript rs = justSpawneds.GetComponent<RoboScript>();
-								// Integer division: this factor only rises after each full cycle
-								// of stages, e.g. 3 stages and activeStage 4 give 4/3 = 1, factor
-								// 1.5.
-								rs.HP = rs.HP * (1 + 0.5f*(activeStage/spawnStages.Length) );
-								justSpawneds.GetComponent<RoboScript>().baseDamage = (int) (justSpawneds.GetComponent<RoboScript>().baseDamage * (1 + 0.5f*(activeStage/spawnStages.Length) ) ) ;
+								// Scaled from the prefab's values. Integer division: this factor
+								// only rises after each full cycle of stages, e.g. 3 stages and
+								// activeStage 4 give 4/3 = 1, factor 1.5.
+								rs.HP = spawn.prefab.GetComponent<RoboScript>().HP * (1 + 0.5f*(activeStage/spawnStages.Length) );
+								justSpawneds.GetComponent<RoboScript>().baseDamage = (int) (spawn.prefab.GetComponent<RoboScript>().baseDamage * (1 + 0.5f*(activeStage/spawnStages.Length) ) ) ;
 								justSpawneds.GetComponent<RoboScript>().Reset();
 							}
 
@@ -241,8 +241,10 @@ public class EnemySpawner : MonoBehaviour {
 				
 				//change currstage
 				currStage = spawnStages[activeStage%spawnStages.Length];
-				// A five-second pause before the next stage. Its sequence is reset to 0 so a
-				// replayed stage spawns from its first event.
+				// Five seconds more than the last event's timeout before the next stage; the
+				// wipe's 3 s shortcut is cleared so it does not cut this pause. Its sequence is
+				// reset to 0 so a replayed stage spawns from its first event.
+				wipedTime = -1;
 				lastSpawnTime = Time.time + 5f;
 				spawnStages[activeStage%spawnStages.Length].currSeq=0;
 				

@@ -72,7 +72,8 @@ public class JoystickControl : MonoBehaviour {
 					}else{
 						bool gabisa=false;
 						// Takes the first moving or resting touch on the left half. If it belongs
-						// to another finger, the frame is skipped and the last angle stands.
+						// to another finger, the frame is skipped and the last angle stands; with
+						// none, the stick is released as when no touches are left.
 						for(int i=0;i<Input.touchCount;i++){
 							if(Input.GetTouch(i).phase==TouchPhase.Moved || Input.GetTouch(i).phase==TouchPhase.Stationary){
 								if(Input.GetTouch(i).position.x<Screen.width/2){
@@ -82,7 +83,14 @@ public class JoystickControl : MonoBehaviour {
 								}
 							}
 						}
-						if(!gabisa)return;
+						if(!gabisa){
+							battleControl.JoystickUpdate(0,true);
+							isTouch=false;
+							joystickObject.SetActive(false);
+							joystickButton.transform.position=joystickCenter;
+							touchIdx=-1;
+							return;
+						}
 						
 						Vector2 distance=new Vector2(0,0);
 						if(fingerID!=joyTouch.fingerId){
@@ -230,9 +238,11 @@ public class JoystickControl : MonoBehaviour {
 		if(BattleSetting.current.controller==1)return;
 		if(isMouse)
 		{
+			// A captured touch keeps the stick while its finger is still down.
 			if(isTouch)
-				if(joyTouch.phase!=TouchPhase.Ended || joyTouch.phase!=TouchPhase.Canceled)
-					return;
+				for(int i=0;i<Input.touchCount;i++)
+					if(Input.GetTouch(i).fingerId==joyTouch.fingerId && Input.GetTouch(i).phase!=TouchPhase.Ended && Input.GetTouch(i).phase!=TouchPhase.Canceled)
+						return;
 			isTouch=false;
 			joystickObject.SetActive(false);
 			joystickButton.transform.position=joystickCenter;
@@ -247,11 +257,16 @@ public class JoystickControl : MonoBehaviour {
 		{
 			Vector2 distance=new Vector2(0,0);
 			
-			// The stick follows the mouse unless ShowJoystick captured a touch.
+			// The stick follows the mouse unless ShowJoystick captured a touch, whose finger it
+			// follows then.
 			if(isTouch==false)
 				distance=new Vector2(Input.mousePosition.x,Input.mousePosition.y)-joystickCenter;
-			else
+			else{
+				for(int i=0;i<Input.touchCount;i++)
+					if(Input.GetTouch(i).fingerId==joyTouch.fingerId)
+						joyTouch=Input.GetTouch(i);
 				distance=joyTouch.position-joystickCenter;
+			}
 			
 			if(distance.magnitude>radius){
 				float m=distance.magnitude/radius;

@@ -48,6 +48,7 @@ public class PowerUp : MonoBehaviour {
                     battleScript.SpawnPowerUp();
                     Invoke("Consume", 0.5f);
                     isConsumed = true;
+                    break;
                 }
             }
         }

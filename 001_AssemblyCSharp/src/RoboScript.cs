@@ -154,16 +154,16 @@ public class RoboScript : MonoBehaviour
     {
         this.addStat = addStat;
 
-        // Stat scaling, for example atk 5 on a baseDamage of 100: 5 * 20 / 100 * 100 = 100 extra,
-        // so 200. The int fields make this integer arithmetic, so an atk below 5 adds nothing.
+        // Stat scaling, 20 percent per atk point, for example atk 5 on a baseDamage of 100:
+        // 5 * 20 / 100 * 100 = 100 extra, so 200; atk 1 gives 120.
         HP = HP + addStat.hp * 400;
         defSpd = defSpd + addStat.spd * 0.3f;
         shield = shield + addStat.sld;
 
         // heavyDamage is not scaled here, unlike the other three damage values.
-        baseDamage = baseDamage + (int)(addStat.atk * 20 / 100 * baseDamage);
-        chargeDamage = chargeDamage + (int)(addStat.atk * 20 / 100 * chargeDamage);
-        specialDamage = specialDamage + (int)(addStat.atk * 20 / 100 * specialDamage);
+        baseDamage = baseDamage + (int)(addStat.atk * 20 / 100f * baseDamage);
+        chargeDamage = chargeDamage + (int)(addStat.atk * 20 / 100f * chargeDamage);
+        specialDamage = specialDamage + (int)(addStat.atk * 20 / 100f * specialDamage);
 
         HPrem = HP;
         shieldRem = shield;
@@ -770,14 +770,19 @@ public class RoboScript : MonoBehaviour
         // this hit.
         flinchObj = shieldObj = null; //hide flinch and shield
 
+        // An empty effect pool gives null: the hit still lands, without its effect.
         flinchObj = battleScript.getPooledEffect(battleScript.hitEffects[hasShield ? 1 : 0].name);
-        flinchObj.transform.position = roboAnatomy.body.transform.GetChild(0).position + new Vector3(0, 0.5f, -2);
+        if (flinchObj != null)
+            flinchObj.transform.position = roboAnatomy.body.transform.GetChild(0).position + new Vector3(0, 0.5f, -2);
         if (hasShield)
         {
             shieldObj = battleScript.getPooledEffect(battleScript.shieldEffects[0].name);
-            shieldObj.transform.SetParent(transform.GetChild(0));
-            shieldObj.transform.position = roboAnatomy.body.transform.position + new Vector3(0, 0, 0);
-            shieldObj.GetComponent<ParticleObject>().StartParticle();
+            if (shieldObj != null)
+            {
+                shieldObj.transform.SetParent(transform.GetChild(0));
+                shieldObj.transform.position = roboAnatomy.body.transform.position + new Vector3(0, 0, 0);
+                shieldObj.GetComponent<ParticleObject>().StartParticle();
+            }
         }
 
         // Enemy rewards are paid here. isDead is set right after, so later hits return early and
@@ -822,6 +827,18 @@ public class RoboScript : MonoBehaviour
                     chargeTime = Time.time;
                     isCharging = false;
                     animator.SetBool("isCharging", false);
+                    // The broken charge lets go of its effects, as endCharge would.
+                    if (nCharge != null)
+                    {
+                        nCharge.GetComponent<ParticleObject>().ResetEffect();
+                        nCharge = null;
+                    }
+                    if (sCharge != null)
+                    {
+                        sCharge.GetComponent<ParticleObject>().ResetEffect();
+                        sCharge = null;
+                    }
+                    eCharge1 = eCharge2 = null;
                     if (stun > 0)
                     {
                         isStun = true;
@@ -902,8 +919,7 @@ public class RoboScript : MonoBehaviour
         {
             Stop();
         }
-
-        if (!isCharging)
+        else if (!isCharging)
         {
             animator.SetFloat("speed", 1);
         }
@@ -955,7 +971,7 @@ public class RoboScript : MonoBehaviour
             // Player moves only when running, not charging, not stunned, not flinching, and past
             // the special cast window. The 13 / 3.5 factor gives about 3.7 times defSpd, for
             // example 1 gives about 3.7 u/s. Haste doubles it and holding attack halves it.
-            if (IsRunning() && isCharging == false && Time.time - startSpecial > castSpecialDur &&
+            if (IsRunning() && isRunEnabled && isCharging == false && Time.time - startSpecial > castSpecialDur &&
                 isStun == false && animator.GetCurrentAnimatorStateInfo(0).IsName("FlinchBig") == false)
             {
                 dir = dir * defSpd / 3.5f * 13f;
@@ -1006,9 +1022,9 @@ public class RoboScript : MonoBehaviour
     {
         GameObject curObj = battleScript.getPooledEffect(battleScript.projectiles[projectiles[projectileID].id].name);
 
-        // Shot bonus uses the global stat: 20 per atk point while firing with the attack button
-        // held, 40 otherwise.
-        if (BattleSceneControl.addStat!=null)
+        // The player's shot bonus uses the global stat: 20 per atk point while firing with the
+        // attack button held, 40 otherwise. Enemy shots get none.
+        if (BattleSceneControl.addStat!=null && isEnemy == false)
         {
             if (isBtnAttackDown)
             {
@@ -1077,7 +1093,7 @@ public class RoboScript : MonoBehaviour
 
         GameObject curObj = battleScript.getPooledEffect(battleScript.projectiles[projectiles[projectileID].id].name);
 
-        if (BattleSceneControl.addStat != null)
+        if (BattleSceneControl.addStat != null && isEnemy == false)
         {
             if (isBtnAttackDown)
             {
@@ -1094,8 +1110,8 @@ public class RoboScript : MonoBehaviour
         }
 
         Vector3 angle = transform.eulerAngles;
-        // Auto-aim here is not limited to the player or to the attack button, unlike in shoot.
-        if (battleScript.isAutoFind)
+        // Auto-aim here is limited to the player but not to the attack button, unlike in shoot.
+        if (isEnemy == false && battleScript.isAutoFind)
         {
             GameObject objTarget = TakeAim();
             if (objTarget != null)
@@ -1109,7 +1125,7 @@ public class RoboScript : MonoBehaviour
 
         if (moncongPistol != null)
         {
-            curObj.GetComponent<RoboProjectile>().start(moncongPistol.transform.position,
+            curObj.GetComponent<RoboProjectile>().startDescend(moncongPistol.transform.position,
                 angle, !isEnemy);
         }
         else
@@ -1475,15 +1491,16 @@ public class RoboScript : MonoBehaviour
                 {
                     if (hit.collider.GetComponent<RoboScript>().isEnemy ^ isEnemy)
                     {
-                        // Cone test on the XZ plane measured from point1, in radians against
-                        // coneDegree. Targets within distFromPlayer of the robot are excluded.
-                        ObscuredFloat angle = Mathf.Atan((hit.transform.position.z - point1.z) / (hit.transform.position.x - point1.x));
-                        angle = angle - transform.rotation.z;
+                        // Cone test on the XZ plane measured from point1: the target's bearing
+                        // against the robot's heading, in degrees against coneDegree. Targets
+                        // within distFromPlayer of the robot are excluded.
+                        ObscuredFloat angle = Mathf.Atan2(hit.transform.position.x - point1.x, hit.transform.position.z - point1.z) * Mathf.Rad2Deg;
+                        angle = Mathf.DeltaAngle(transform.eulerAngles.y, angle);
 
                         if (Mathf.Abs(angle) < sm.coneDegree && Vector3.Distance(transform.position, hit.collider.transform.position) > sm.distFromPlayer)
                         {
                             hit.collider.GetComponent<RoboScript>().Flinched(transform.position, 3, new Vector2(3, 0),
-                                sm.damage, mo.Hits[currHit].stun, sm.damageDelay);
+                                sm.damage, 0, sm.damageDelay);
                             if (sm.specialTargetVFX.effect != null)
                             {
                                 GameObject curHit = battleScript.getPooledEffect(sm.specialTargetVFX.effect.name);
@@ -1497,8 +1514,8 @@ public class RoboScript : MonoBehaviour
                 //collision hit enemy other than robot
                 if (hit.collider.GetComponent<EnemyHealth>() != null)
                 {
-                    ObscuredFloat angle = Mathf.Atan((hit.transform.position.z - point1.z) / (hit.transform.position.x - point1.x));
-                    angle = angle - transform.rotation.z;
+                    ObscuredFloat angle = Mathf.Atan2(hit.transform.position.x - point1.x, hit.transform.position.z - point1.z) * Mathf.Rad2Deg;
+                    angle = Mathf.DeltaAngle(transform.eulerAngles.y, angle);
 
                     if (Mathf.Abs(angle) < sm.coneDegree && Vector3.Distance(transform.position, hit.collider.transform.position) > sm.distFromPlayer)
                     {
@@ -1777,7 +1794,7 @@ public class RoboScript : MonoBehaviour
                 }
                 else if (enemy.GetComponent<RoboScript>())
                 {
-                    if (enemy != gameObject)
+                    if (enemy != gameObject && !enemy.GetComponent<RoboScript>().isDead)
                     {
                         if (minDistance > Vector3.Distance(transform.position, enemy.transform.position))
                         {

@@ -167,7 +167,7 @@ namespace Example.Scenes
                 damage = damage,
                 specialAreaSize = area,
                 isFacingForward = true,
-                coneDegree = 0.8f,
+                coneDegree = 45,
                 specialVFX = new VFX { part = roboAnatomy.body, effect = fx, lifetime = form == SpecialMove.Form.ray ? 0.8f : 0 },
                 specialTargetVFX = new VFX { effect = hitFx }
             };

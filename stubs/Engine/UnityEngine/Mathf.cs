@@ -10,6 +10,15 @@ namespace UnityEngine
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static float Atan(float f) { return (float)Math.Atan(f); }
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
+
+        // The shortest turn from current to target, in degrees within -180..180.
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = (target - current) % 360f;
+            if (d < 0) d += 360f;
+            return d > 180f ? d - 360f : d;
+        }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
